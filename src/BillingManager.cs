@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries no behaviour; only the constructor is defined.
+/// </summary>
+public class BillingManager : MonoBehaviour
+{
+    public BillingManager() {}
+}
