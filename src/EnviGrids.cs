@@ -9,6 +9,7 @@ using System.Collections.Generic;
 /// </summary>
 public class GridList<T> : IEnumerable<T> where T : class, IGridNode
 {
+	public const int Cap = 187;
 	private T[] list = new T[187];
 
 	#region IEnumerable

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Soomla.Store;
-using SoomlaNative;
 using Soomla;
 using UnityEngine.UI;
 

@@ -19,11 +19,11 @@ public class GameSetupSingleplayer : GameSetup
 	private int freeFieldCounter;
 	private List<Vector3> freeFieldList = new List<Vector3>();
 
-	private List<Vector3> spawnPoints = new List<Vector3>(8);
+	protected List<Vector3> spawnPoints = new List<Vector3>(8);
 
 	private GameControllerScript gameController;
 
-	void Start()
+	protected virtual void Start()
 	{
 		gameController = GetComponent<GameControllerScript>();
 

@@ -251,12 +251,13 @@ public class NaviAgent : MonoBehaviour, IPauseable {
 /// <summary>
 /// Search entry whose cost setter raises events before and after each change.
 /// </summary>
-public class Node {
+public class Node : IGridNode {
   private float _costs;
   
   public event EventHandler ValueChainged;
   public event EventHandler ValueChainging;
   public NavigationNode navNode { get; set; }
+  public int index { get { return navNode.index; } set { navNode.index = value; } }
   public float costs { 
     get {
       return _costs;

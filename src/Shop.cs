@@ -35,6 +35,8 @@ public class Shop : MonoBehaviour {
 		
 		StoreEvents.OnItemPurchased += OnItemPurchased;
 		StoreEvents.OnSoomlaStoreInitialized += OnSoomlaStoreInitialized;
+		StoreEvents.OnUnexpectedErrorInStore += OnUnexpectedErrorInStore;
+		StoreEvents.OnBillingNotSupported += OnBillingNotSupported;
 		
 	}
 	
@@ -42,6 +44,8 @@ public class Shop : MonoBehaviour {
 	{
 		StoreEvents.OnItemPurchased -= OnItemPurchased;
 		StoreEvents.OnSoomlaStoreInitialized -= OnSoomlaStoreInitialized;
+		StoreEvents.OnUnexpectedErrorInStore -= OnUnexpectedErrorInStore;
+		StoreEvents.OnBillingNotSupported -= OnBillingNotSupported;
 	}
 	
 	void Start () {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.EventSystems;
 
 /// <summary>
 /// Menu for choosing three, five or eight bots before a match; sub_3 switches to the game menu.

@@ -1,0 +1,6 @@
+/// <summary>
+/// The multiplayer box pool on the GameController; it is the same pool as MinePoolerScript.
+/// </summary>
+public class PoolerScript : MinePoolerScript
+{
+}

@@ -1,0 +1,17 @@
+// Stand-in for Google Play Games real-time multiplayer: an invitation to a room (GooglePlayGames.BasicApi.Multiplayer).
+namespace GooglePlayGames.BasicApi.Multiplayer
+{
+    public class Invitation
+    {
+        public Invitation(string invitationId, Participant inviter, uint variant)
+        {
+            InvitationId = invitationId;
+            Inviter = inviter;
+            Variant = variant;
+        }
+
+        public string InvitationId { get; private set; }
+        public Participant Inviter { get; private set; }
+        public uint Variant { get; private set; }
+    }
+}
