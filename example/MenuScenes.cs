@@ -152,7 +152,9 @@ public static partial class SceneBuilders
 		GameObject carousel = Build.Go("carousel", null, new Vector3(0f, -3.5f, 0f));
 		carousel.Box2D(6f, 1f);
 		for (int i = 0; i < 3; i++) carousel.Child("page_" + i, new Vector3(2f * i, 0f, 0f)).Add<BoxCollider>();
-		carousel.Add<Scrollbar>().camera = camera;
+		Scrollbar scrollbar = carousel.Add<Scrollbar>();
+		scrollbar.camera = camera;
+		scrollbar.childOffset = 2f;
 
 		GameObject buttons = Build.Go("three_button_menu");
 		buttons.Animator();

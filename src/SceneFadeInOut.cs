@@ -68,6 +68,7 @@ public class SceneFadeInOut : MonoBehaviour
   }
   
   public void QuitGame () {
+    sceneStarting = false;
     StartCoroutine(FadeOut(-1));
   }
   

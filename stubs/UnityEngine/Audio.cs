@@ -14,15 +14,13 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		[SerializeField] AudioClip m_Clip;
-		[SerializeField] bool m_Loop;
 		double playStart = -1;
 
 		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
-		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
 
 		public bool isPlaying
 		{
-			get { return playStart >= 0 && m_Clip != null && isActiveAndEnabled && (m_Loop || Host.now < playStart + m_Clip.length); }
+			get { return playStart >= 0 && m_Clip != null && isActiveAndEnabled && Host.now < playStart + m_Clip.length; }
 		}
 
 		public void Play() { if (isActiveAndEnabled) playStart = Host.now; }

@@ -9,7 +9,6 @@ namespace UnityEngine
 		public Transform transform { get { return go._transform; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public bool CompareTag(string tag) { return go.tag == tag; }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public Component GetComponent(System.Type type) { return go.GetComponent(type); }

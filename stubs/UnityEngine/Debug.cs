@@ -10,11 +10,10 @@ namespace UnityEngine
 		public static void LogError(object message)
 		{
 			Host.errors.Add(message == null ? "Null" : message.ToString());
-			Console.Error.WriteLine("Error: " + message);
+			Console.WriteLine("Error: " + message);
 		}
 		public static void LogException(Exception exception) { Host.LogException(exception); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 
 	public static class Gizmos

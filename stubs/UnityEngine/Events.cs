@@ -13,7 +13,6 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction call) { calls.Add(call); }
 		public void RemoveListener(UnityAction call) { calls.Remove(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
 
 		/// <summary>Calls every listener; one that throws is logged like Unity's console does (Host.exceptions) and the rest still run.</summary>
 		public void Invoke()
@@ -32,7 +31,6 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
 
 		public void Invoke(T0 arg0)
 		{

@@ -16,10 +16,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool register)
 		{
 			this.name = name;
@@ -30,7 +26,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return _transform; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return activeSelfField; } }
 
 		public bool activeInHierarchy
@@ -50,8 +45,6 @@ namespace UnityEngine
 			activeSelfField = value;
 			Host.Refresh(this, true);
 		}
-
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		public T AddComponent<T>() where T : Component { return (T)Host.AddComponent(this, typeof(T)); }
 		public Component AddComponent(Type componentType) { return Host.AddComponent(this, componentType); }
@@ -113,7 +106,6 @@ namespace UnityEngine
 				if (go.tag == tag && go.activeInHierarchy) return go;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{

@@ -17,7 +17,6 @@ namespace UnityEngine
 			return routine == null ? null : Scheduler.Start(this, routine, methodName);
 		}
 		public void StopCoroutine(Coroutine routine) { Scheduler.Stop(this, c => c == routine); }
-		public void StopCoroutine(IEnumerator routine) { Scheduler.Stop(this, c => c.routine == routine); }
 		public void StopCoroutine(string methodName) { Scheduler.Stop(this, c => c.name == methodName); }
 		public void StopAllCoroutines() { Scheduler.Stop(this, null); }
 

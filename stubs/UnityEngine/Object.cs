@@ -13,8 +13,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return _name; } set { _name = value; } }
 
-		public int GetInstanceID() { return id; }
-
 		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null); }

@@ -26,12 +26,6 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 
-		public Material sharedMaterial
-		{
-			get { return m_Materials != null && m_Materials.Length > 0 ? m_Materials[0] : null; }
-			set { m_Materials = new[] { value }; }
-		}
-
 		/// <summary>This renderer's own copy of its material, made on first use (like Unity).</summary>
 		public Material material
 		{
@@ -42,7 +36,6 @@ namespace UnityEngine
 		public Material[] materials
 		{
 			get { Instance(); return (Material[])m_Materials.Clone(); }
-			set { m_Materials = (Material[])value.Clone(); instanced = true; }
 		}
 
 		void Instance()

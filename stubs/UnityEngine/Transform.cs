@@ -21,7 +21,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return lp; } set { lp = value; Changed(); } }
 		public Quaternion localRotation { get { return lr; } set { lr = value; Changed(); } }
 		public Vector3 localScale { get { return ls; } set { ls = value; Changed(); } }
-		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{

@@ -9,10 +9,10 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW : IDisposable
+	public class WWW
 	{
 		const string StudioHost = "www.game-studio.example";
-		static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(30) };
+		static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(10) };
 
 		readonly Task task;
 		volatile bool done;
@@ -48,10 +48,7 @@ namespace UnityEngine
 
 		public bool isDone { get { return done; } }
 		public string error { get { return done ? _error : null; } }
-		public byte[] bytes { get { return done ? _bytes : new byte[0]; } }
 		public string text { get { return done ? Encoding.UTF8.GetString(_bytes) : string.Empty; } }
-
-		public void Dispose() { }
 
 		static string Rewrite(string url)
 		{

@@ -51,18 +51,16 @@ namespace UnityEngine
 			Type vt = value == null ? null : value.GetType();
 			MethodInfo found;
 			if (messages.TryGetValue((t, name, vt), out found)) return found;
-			MethodInfo none = null;
-			for (Type s = t; s != null && s != typeof(Object) && found == null; s = s.BaseType)
+			MethodInfo none = null, one = null;
+			for (Type s = t; s != null && s != typeof(Object); s = s.BaseType)
 				foreach (MethodInfo m in s.GetMethods(Flags))
 				{
 					if (m.Name != name || m.IsGenericMethod) continue;
 					ParameterInfo[] ps = m.GetParameters();
-					if (ps.Length == 0) { if (none == null) none = m; }
-					else if (ps.Length == 1 && value != null && ps[0].ParameterType.IsAssignableFrom(vt)) { found = m; break; }
-					else if (ps.Length == 1 && value == null && !ps[0].ParameterType.IsValueType && found == null) found = m;
+					if (ps.Length == 0 && none == null) none = m;
+					else if (ps.Length == 1 && one == null && (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsAssignableFrom(vt))) one = m;
 				}
-			if (value == null && none != null) found = none;
-			found = found ?? none;
+			found = value == null ? none ?? one : one ?? none;
 			messages[(t, name, vt)] = found;
 			return found;
 		}

@@ -51,8 +51,8 @@ namespace GooglePlayGames.BasicApi.Multiplayer
         // Signs this copy in with the relay (starting the relay if no copy runs it) so it can be invited.
         public void Connect()
         {
-            if (engine) RealTimePump.Ensure(this);
             if (stream != null) return;
+            if (engine) RealTimePump.Ensure(this);
             int port;
             if (!int.TryParse(Environment.GetEnvironmentVariable("GPG_RELAY_PORT"), out port)) port = 47800;
             RealTimeRelay.TryStart(port);
@@ -128,7 +128,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer
         {
             if (token == 0) return;
             Send(null, "LEAVE");
-            LeftRoom();
+            LeftRoom(false);
         }
 
         public bool IsRoomConnected()
@@ -163,22 +163,25 @@ namespace GooglePlayGames.BasicApi.Multiplayer
             try { RealTimeRelay.Write(stream, body, f); } catch (Exception) { Dropped(); }
         }
 
-        // Forgets the room at once; the listener hears OnLeftRoom on the next Pump.
-        void LeftRoom()
+        // Forgets the room at once; on the next Pump the listener hears OnLeftRoom, or, for a room still
+        // being set up, nothing when this copy left it and OnRoomConnected(false) when the relay was lost.
+        void LeftRoom(bool lost)
         {
             RealTimeMultiplayerListener left = listener;
+            bool was = connected;
             token = 0;
             listener = null;
             connected = false;
             participants.Clear();
-            queue.Enqueue(() => left.OnLeftRoom());
+            if (was) queue.Enqueue(() => left.OnLeftRoom());
+            else if (lost) queue.Enqueue(() => left.OnRoomConnected(false));
         }
 
         void Dropped()
         {
             stream.Close();
             stream = null;
-            if (token != 0) LeftRoom();
+            if (token != 0) LeftRoom(true);
         }
 
         void Handle(string[] f, byte[] body)
@@ -230,6 +233,8 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 
         public static void Ensure(RealTimeClient owner)
         {
+            // One game a process: the client of a new platform (a restart) drops the last one's connection.
+            if (client != null && client != owner) client.Close();
             client = owner;
             if (current != null) return;
             GameObject go = new GameObject("RealTimePump");
