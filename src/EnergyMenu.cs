@@ -221,7 +221,7 @@ public class EnergyMenu : MonoBehaviour {
 					// The message is rebuilt on each read, so the dialog closes itself once a
 					// refill makes energy available and the countdown stays current.
 					if (GetEnergy() > 0) {
-						Dialog2Buttons.HideCurrentDialog();
+						Dialog3Buttons.HideCurrentDialog();
 					}
 					return "Your Dude is tired!\nNext energy in " + TimeToNextReload();
 				},

@@ -27,6 +27,11 @@ public class GPMultiplayerGameManager : MonoBehaviour
 	private double timeOffset;
 	private GPGameSetup gameSetup;
 	private bool gameStarted;
+	/// <summary>
+	/// Seconds the lobby shows every player's name before the match starts.
+	/// </summary>
+	public float startDelay = 2f;
+	private float namesInSince = -1f;
 
 	private LobbyMenu lobbyMenu;
 	private GameSetupMultiplayer gameSetupMultiplayer;
@@ -71,7 +76,6 @@ public class GPMultiplayerGameManager : MonoBehaviour
 
 		GPMultiplayerListener.Instance.OnRoomConnected -= OnRoomConnected;
 		GPMultiplayerListener.Instance.OnLeftRoom -= OnLeftRoom;
-		GPMultiplayerListener.Instance.OnPeersDisconnected -= OnPeersDisconnected;
 		GPMultiplayerListener.Instance.OnRealTimeMessageReceived -= OnRealTimeMessageReceived;
 	}
 
@@ -82,7 +86,6 @@ public class GPMultiplayerGameManager : MonoBehaviour
 
 		GPMultiplayerListener.Instance.OnRoomConnected += OnRoomConnected;
 		GPMultiplayerListener.Instance.OnLeftRoom += OnLeftRoom;
-		GPMultiplayerListener.Instance.OnPeersDisconnected += OnPeersDisconnected;
 		GPMultiplayerListener.Instance.OnRealTimeMessageReceived += OnRealTimeMessageReceived;
 	}
 
@@ -95,6 +98,7 @@ public class GPMultiplayerGameManager : MonoBehaviour
 		pings.Clear();
 		gameSetup = null;
 		timeOffset = 0;
+		namesInSince = -1f;
 
 		// A name saved under "Name" in PlayerPrefs wins over the Play Games user name.
 		string name = PlayerPrefs.GetString("Name", string.Empty);
@@ -104,18 +108,11 @@ public class GPMultiplayerGameManager : MonoBehaviour
 		GPMultiplayerListener.SendMessageToAll(true, new GPName() { name = name });
 
 		StartCoroutine(Ping());
-		TryStartGame();
 	}
 
 	private void OnLeftRoom()
 	{
 		StopAllCoroutines();
-	}
-
-	private void OnPeersDisconnected(string[] participantIds)
-	{
-		// The one who left may have been the last name missing, or the host.
-		TryStartGame();
 	}
 
 	IEnumerator Ping()
@@ -148,18 +145,22 @@ public class GPMultiplayerGameManager : MonoBehaviour
 				if (senderId == HostId())
 					timeOffset = ping.time + roundTrip / 2 - Time.time;
 			}
-			return;
 		}
 		else if (data is GPGameSetup)
 		{
 			gameSetup = data as GPGameSetup;
 		}
+	}
+
+	// Checked every frame: names, the setup and players leaving (the host may leave) all count.
+	void Update()
+	{
 		TryStartGame();
 	}
 
 	/// <summary>
-	/// Starts once every participant's name is in: the host rolls the map and sends it, the others
-	/// wait for it.
+	/// Starts once every participant's name has been in the lobby for startDelay: the host rolls
+	/// the map and sends it, the others wait for it.
 	/// </summary>
 	private void TryStartGame()
 	{
@@ -170,8 +171,15 @@ public class GPMultiplayerGameManager : MonoBehaviour
 		foreach (Participant participant in participants)
 		{
 			if (!names.ContainsKey(participant.ParticipantId))
+			{
+				namesInSince = -1f;
 				return;
+			}
 		}
+		if (namesInSince < 0f)
+			namesInSince = Time.time;
+		if (Time.time - namesInSince < startDelay)
+			return;
 
 		if (HostId() == MyId())
 		{

@@ -18,13 +18,8 @@ public class GameplayTests
 	static void Boot()
 	{
 		Play.Boot();
-		// Statics outlive Host.Reset: the seed (the first Boot of a run reseeds before setting it),
-		// a release or a dialog left by an earlier run are set straight here.
+		// The matches below were looked at with this seed at the main menu.
 		UnityEngine.Random.seed = 7;
-		CustomInput.SetButton("PlaceBomb", true);
-		CustomInput.SetButton("PlaceBomb", false);
-		Dialog2Buttons.dialogRequests.Clear();
-		Dialog2Buttons.HideCurrentDialog();
 	}
 
 	static void Press(string path)

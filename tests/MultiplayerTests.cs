@@ -176,6 +176,9 @@ public class MultiplayerTests
 			Assert.True(Until(zoe, () => zoe.invitation != null, 5f));
 			Assert.Equal("Tester", zoe.invitation.Inviter.DisplayName);
 			zoe.client.AcceptInvitation(zoe.invitation.InvitationId, zoe);
+			// Both names fill the lobby before the host starts the match.
+			Assert.True(Until(zoe, () => Play.Get<Text>("lobby/players/player_1/description").text == "Zoe", 5f));
+			Assert.Null(zoe.Last<GPGameSetup>());
 			// "p_Tester" sorts first: this side hosts, rolls the map and sends it.
 			Assert.True(Until(zoe, () => zoe.Last<GPGameSetup>() != null, 5f));
 			Assert.True(Play.Get<GameControllerScript>("game_controller").GameStartet);

@@ -115,6 +115,12 @@ public class StoreTests
 		Assert.True(Play.Get<Animator>("shop_menu").GetBool("Show"), "the shop is not shown");
 		Assert.True(Shown("shop_menu/tab_2/one_energy_pack") && !Shown("shop_menu/tab_1"));
 		Assert.Equal(1, Application.loadedLevel);
+
+		// Once time has brought energy back, the dialog closes by itself.
+		Play.Click("singleplayer_menu/main/button");
+		Assert.True(Shown(D3 + "text"));
+		TimePassed(TimeSpan.FromMinutes(10));
+		Assert.True(Play.Until(() => !Shown(D3 + "text"), 1f), "the energy dialog stayed open after a refill");
 		Play.Clean();
 	}
 

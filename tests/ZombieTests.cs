@@ -10,13 +10,6 @@ using Xunit;
 
 public class ZombieTests
 {
-	static void Boot()
-	{
-		// Seeds the boot too (Play.Boot sets the setting only after the engine has reseeded).
-		Environment.SetEnvironmentVariable("UNITY_RANDOM_SEED", "7");
-		Play.Boot();
-	}
-
 	/// <summary>Starts zombie mode from the game menu (fresh install: sub_2); the seed draws the map.</summary>
 	static void StartZombieMode(int mapSeed)
 	{
@@ -32,7 +25,7 @@ public class ZombieTests
 	[Fact]
 	public void ZombiesBiteThePlayerHisBombKillsThemAndHisDeathEndsInTheResults()
 	{
-		Boot();
+		Play.Boot();
 		int energy = StoreInventory.GetItemBalance("one_energy_pack");
 		// Seed 17 draws an open map: the player in a corner, the zombies' spawn points reachable.
 		StartZombieMode(17);
@@ -87,7 +80,7 @@ public class ZombieTests
 	[Fact]
 	public void ADeadZombieComesBackAtASpawnPointAfterTheDelayNotCountingThePause()
 	{
-		Boot();
+		Play.Boot();
 		// Seed 1 draws a map where the player is walled in, so he outlives the zombies' respawn.
 		StartZombieMode(1);
 		Assert.True(Play.Until(() => Zombies().Length > 0, 10f), "no zombie came out");
