@@ -12,6 +12,9 @@ static class Play
 	static readonly string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
 	static int runs;
 
+	// The studio's server is pointed at a closed port of this machine: no test asks the outside world.
+	static Play() { Environment.SetEnvironmentVariable("STUDIO_HOST", "127.0.0.1:9"); }
+
 	/// <summary>A fresh install (or, with keepPrefs, a restart of the last one) up to the main menu.</summary>
 	public static void Boot(bool keepPrefs = false, string player = "Tester")
 	{
