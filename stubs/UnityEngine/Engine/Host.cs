@@ -234,14 +234,22 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The engine's list that a component of this kind is kept in, or null.</summary>
+		static IList ListOf(Component c)
+		{
+			if (c is MonoBehaviour) return behaviours;
+			if (c is Collider) return colliders;
+			if (c is Collider2D) return colliders2D;
+			if (c is Animator) return animators;
+			if (c is NavMeshAgent) return agents;
+			if (c is Camera) return cameras;
+			return null;
+		}
+
 		internal static void RegisterComponent(Component c)
 		{
-			if (c is MonoBehaviour) behaviours.Add((MonoBehaviour)c);
-			else if (c is Collider) colliders.Add((Collider)c);
-			else if (c is Collider2D) colliders2D.Add((Collider2D)c);
-			else if (c is Animator) animators.Add((Animator)c);
-			else if (c is NavMeshAgent) agents.Add((NavMeshAgent)c);
-			else if (c is Camera) cameras.Add((Camera)c);
+			IList list = ListOf(c);
+			if (list != null) list.Add(c);
 		}
 
 		internal static Component AddComponent(GameObject go, Type type)
@@ -269,12 +277,8 @@ namespace UnityEngine
 			objects.Remove(go);
 			foreach (Component c in go.components)
 			{
-				if (c is MonoBehaviour) behaviours.Remove((MonoBehaviour)c);
-				else if (c is Collider) colliders.Remove((Collider)c);
-				else if (c is Collider2D) colliders2D.Remove((Collider2D)c);
-				else if (c is Animator) animators.Remove((Animator)c);
-				else if (c is NavMeshAgent) agents.Remove((NavMeshAgent)c);
-				else if (c is Camera) cameras.Remove((Camera)c);
+				IList list = ListOf(c);
+				if (list != null) list.Remove(c);
 			}
 			foreach (Transform child in go._transform.children) MakeAsset(child.go);
 		}
