@@ -70,10 +70,6 @@ public class GPMultiplayerListener : RealTimeMultiplayerListener
 		PlayGamesPlatform.Instance.RealTime.SendMessageToAll(reliable, memoryStream.ToArray());
 	}
 
-	void RealTimeMultiplayerListener.OnRoomSetupProgress(float percent)
-	{
-	}
-
 	void RealTimeMultiplayerListener.OnRoomConnected(bool success)
 	{
 		if (OnRoomConnected != null)

@@ -29,20 +29,18 @@ namespace Soomla.Store
 
 		public PurchaseWithMarket(string productId, double price)
 		{
-			MarketItem = new MarketItem(productId, price);
+			MarketItem = new MarketItem(price);
 		}
 	}
 
 	public class MarketItem
 	{
-		public string ProductId;
 		public double Price;
 		// No market answers here with a localized price, so it is written from Price.
 		public string MarketPrice;
 
-		public MarketItem(string productId, double price)
+		public MarketItem(double price)
 		{
-			ProductId = productId;
 			Price = price;
 			MarketPrice = "$" + price.ToString("0.00", CultureInfo.InvariantCulture);
 		}

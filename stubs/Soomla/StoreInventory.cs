@@ -63,16 +63,12 @@ namespace Soomla.Store
 				throw new NotEnoughGoodsException(goodItemId);
 
 			VirtualCategory category = StoreInfo.GetCategoryForVirtualGood(goodItemId);
-			if (good.Equipping != EquippableVG.EquippingModel.LOCAL)
+			foreach (VirtualGood other in StoreInfo.GetVirtualGoods())
 			{
-				foreach (VirtualGood other in StoreInfo.GetVirtualGoods())
+				if (other != good && other is EquippableVG && IsVirtualGoodEquipped(other.ItemId)
+					&& category != null && StoreInfo.GetCategoryForVirtualGood(other.ItemId) == category)
 				{
-					if (other != good && other is EquippableVG && IsVirtualGoodEquipped(other.ItemId)
-						&& (good.Equipping == EquippableVG.EquippingModel.GLOBAL
-							|| (category != null && StoreInfo.GetCategoryForVirtualGood(other.ItemId) == category)))
-					{
-						UnEquipVirtualGood(other.ItemId);
-					}
+					UnEquipVirtualGood(other.ItemId);
 				}
 			}
 			PlayerPrefs.SetInt(EquippedKey + goodItemId, 1);

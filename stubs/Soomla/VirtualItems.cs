@@ -94,18 +94,14 @@ namespace Soomla.Store
 		}
 	}
 
-	// Owned at most once. LOCAL: equipped on its own; CATEGORY: one equipped in its category;
-	// GLOBAL: one equipped of all equippable goods.
+	// Owned at most once; one equipped in its category, whatever the equipping model (the game's goods are all CATEGORY).
 	public class EquippableVG : VirtualGood
 	{
 		public enum EquippingModel { LOCAL, CATEGORY, GLOBAL }
 
-		public EquippingModel Equipping;
-
 		public EquippableVG(EquippingModel equippingModel, string name, string description, string itemId, PurchaseType purchaseType)
 			: base(name, description, itemId, purchaseType)
 		{
-			Equipping = equippingModel;
 		}
 	}
 

@@ -69,10 +69,6 @@ namespace UnityEngine
 		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
 		public void SetInteger(int id, int value) { values[id] = value; }
 		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
-		public int GetInteger(int id) { return Get<int>(id); }
-		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-		public void SetTrigger(int id) { values[id] = true; }
-		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 

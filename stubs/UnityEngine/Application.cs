@@ -25,8 +25,6 @@ namespace UnityEngine
 
 	public static class Handheld
 	{
-		/// <summary>How often Vibrate was called (for tests).</summary>
-		public static int vibrations;
-		public static void Vibrate() { vibrations++; }
+		public static void Vibrate() { }
 	}
 }

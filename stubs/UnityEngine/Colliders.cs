@@ -18,7 +18,6 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-		public Rigidbody attachedRigidbody { get { return FindBody(); } }
 
 		public Bounds bounds
 		{
@@ -158,32 +157,12 @@ namespace UnityEngine
 		}
 	}
 
-	public class CircleCollider2D : Collider2D
-	{
-		[SerializeField] float m_Radius = 0.5f;
-		public float radius { get { return m_Radius; } set { m_Radius = value; } }
-
-		internal override bool Contains(Vector2 p)
-		{
-			Vector3 s = transform.lossyScale;
-			float r = m_Radius * MaxAbs(s.x, s.y);
-			return (p - WorldCenter).sqrMagnitude <= r * r;
-		}
-		static float MaxAbs(float a, float b) { return Math.Max(Math.Abs(a), Math.Abs(b)); }
-	}
-
 	public class Rigidbody : Component
 	{
-		[SerializeField] bool m_IsKinematic;
-
-		public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
 		public Vector3 velocity { get; set; }
 		/// <summary>Setting position or rotation teleports the body.</summary>
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-
-		/// <summary>Moves the body, blocked per axis by the non-trigger colliders of objects without a Rigidbody.</summary>
-		public void MovePosition(Vector3 position) { Physics.MoveBody(this, position); }
 		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
 	}
 }

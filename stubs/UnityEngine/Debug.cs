@@ -6,13 +6,11 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message)
 		{
 			Host.errors.Add(message == null ? "Null" : message.ToString());
 			Console.WriteLine("Error: " + message);
 		}
-		public static void LogException(Exception exception) { Host.LogException(exception); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 	}
 

@@ -12,7 +12,6 @@ namespace UnityEngine.Events
 		readonly List<UnityAction> calls = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void RemoveListener(UnityAction call) { calls.Remove(call); }
 
 		/// <summary>Calls every listener; one that throws is logged like Unity's console does (Host.exceptions) and the rest still run.</summary>
 		public void Invoke()
@@ -30,7 +29,6 @@ namespace UnityEngine.Events
 		readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
 
 		public void Invoke(T0 arg0)
 		{

@@ -28,9 +28,9 @@ namespace UnityEngine
 
 		static readonly List<Fed> fed = new List<Fed>();
 		static readonly HashSet<string> usedChannels = new HashSet<string>();
-		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 		static readonly Dictionary<string, bool> buttons = new Dictionary<string, bool>();
-		static readonly HashSet<string> buttonsDown = new HashSet<string>(), buttonsUp = new HashSet<string>();
+		static readonly HashSet<string> buttonsUp = new HashSet<string>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static string[] joysticks = new string[0];
 		static bool hasTouch, mouse, mouseDown, mouseUp;
@@ -66,7 +66,7 @@ namespace UnityEngine
 			Feed("touch", () => { if (hasTouch) touch.phase = TouchPhase.Ended; });
 		}
 
-		public static void KeyDown(KeyCode key) { Feed("key" + key, () => { if (keys.Add(key)) keysDown.Add(key); }); }
+		public static void KeyDown(KeyCode key) { Feed("key" + key, () => { keys.Add(key); }); }
 		public static void KeyUp(KeyCode key) { Feed("key" + key, () => { if (keys.Remove(key)) keysUp.Add(key); }); }
 
 		public static void SetMouse(Vector3 pos, bool pressed)
@@ -92,7 +92,6 @@ namespace UnityEngine
 			{
 				bool was;
 				buttons.TryGetValue(buttonName, out was);
-				if (pressed && !was) buttonsDown.Add(buttonName);
 				if (!pressed && was) buttonsUp.Add(buttonName);
 				buttons[buttonName] = pressed;
 			});
@@ -102,9 +101,7 @@ namespace UnityEngine
 
 		internal static void BeginFrame()
 		{
-			keysDown.Clear();
 			keysUp.Clear();
-			buttonsDown.Clear();
 			buttonsUp.Clear();
 			mouseDown = mouseUp = false;
 			if (hasTouch)
@@ -126,10 +123,8 @@ namespace UnityEngine
 		{
 			fed.Clear();
 			keys.Clear();
-			keysDown.Clear();
 			keysUp.Clear();
 			buttons.Clear();
-			buttonsDown.Clear();
 			buttonsUp.Clear();
 			axes.Clear();
 			joysticks = new string[0];
@@ -151,8 +146,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 
-		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 
 		public static string[] GetJoystickNames() { return (string[])joysticks.Clone(); }
@@ -163,12 +156,6 @@ namespace UnityEngine
 			return axes.TryGetValue(axisName, out v) ? v : 0f;
 		}
 
-		public static bool GetButton(string buttonName)
-		{
-			bool v;
-			return buttons.TryGetValue(buttonName, out v) && v;
-		}
-		public static bool GetButtonDown(string buttonName) { return buttonsDown.Contains(buttonName); }
 		public static bool GetButtonUp(string buttonName) { return buttonsUp.Contains(buttonName); }
 	}
 }

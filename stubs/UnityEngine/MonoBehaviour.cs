@@ -22,9 +22,5 @@ namespace UnityEngine
 
 		/// <summary>Calls the method by name after time seconds; skipped if the object is inactive by then.</summary>
 		public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time); }
-		public void CancelInvoke() { Host.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return Host.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
 	}
 }

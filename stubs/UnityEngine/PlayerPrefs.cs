@@ -90,17 +90,5 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
-		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-
-		public static void DeleteKey(string key)
-		{
-			if (Prefs.Remove(key)) Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Prefs.Clear();
-			Save();
-		}
 	}
 }

@@ -25,24 +25,6 @@ namespace UnityEngine
 		}
 		public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
 
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				double ex = Math.Asin(Math.Clamp(2.0 * (w * x - y * z), -1.0, 1.0));
-				double ey = Math.Atan2(2.0 * (w * y + x * z), 1.0 - 2.0 * (x * x + y * y));
-				double ez = Math.Atan2(2.0 * (w * z + x * y), 1.0 - 2.0 * (x * x + z * z));
-				return new Vector3(Deg(ex), Deg(ey), Deg(ez));
-			}
-			set { this = Euler(value); }
-		}
-
-		static float Deg(double rad)
-		{
-			float d = (float)(rad * 180.0 / Math.PI) % 360f;
-			return d < 0f ? d + 360f : d;
-		}
-
 		public static Quaternion LookRotation(Vector3 forward, Vector3 up)
 		{
 			if (forward.sqrMagnitude < 1E-10f)

@@ -4,9 +4,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get { return Host.dt; } }
-		public static float fixedDeltaTime { get { return Host.dt; } }
 		public static float time { get { return (float)Host.now; } }
 		public static int frameCount { get { return Host.frame; } }
-		public static float timeScale { get; set; } = 1f;
 	}
 }

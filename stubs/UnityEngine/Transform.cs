@@ -33,7 +33,6 @@ namespace UnityEngine
 			set { localRotation = parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value; }
 		}
 		public Vector3 lossyScale { get { return parentField == null ? ls : Vector3.Scale(parentField.lossyScale, ls); } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
@@ -52,7 +51,6 @@ namespace UnityEngine
 			return new Vector3(Div(p.x, ls.x), Div(p.y, ls.y), Div(p.z, ls.z));
 		}
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
 		public Transform parent { get { return parentField; } set { SetParent(value, true); } }
 		public Transform root { get { Transform t = this; while (t.parentField != null) t = t.parentField; return t; } }
@@ -113,11 +111,6 @@ namespace UnityEngine
 		}
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-		{
-			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-		}
 
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}

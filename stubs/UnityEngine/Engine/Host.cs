@@ -102,9 +102,7 @@ namespace UnityEngine
 			Resources.Clear();
 			PlayerPrefs.Unload();
 			Random.Reseed();
-			Handheld.vibrations = 0;
 			Screen.sleepTimeout = SleepTimeout.SystemSetting;
-			Time.timeScale = 1f;
 			loadedLevel = pendingLevel = -1;
 			started = dirty = false;
 			frame = 0;
@@ -255,9 +253,11 @@ namespace UnityEngine
 		internal static Component AddComponent(GameObject go, Type type)
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (t != null && go.GetComponent(t) == null)
-						AddComponent(go, t == typeof(Collider) ? typeof(BoxCollider) : t == typeof(Collider2D) ? typeof(BoxCollider2D) : t);
+			{
+				Type t = req.m_Type0;
+				if (t != null && go.GetComponent(t) == null)
+					AddComponent(go, t == typeof(Collider) ? typeof(BoxCollider) : t == typeof(Collider2D) ? typeof(BoxCollider2D) : t);
+			}
 			Component c = (Component)Activator.CreateInstance(type, true);
 			componentVersion++;
 			c.go = go;
@@ -440,11 +440,6 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour mb, string methodName)
 		{
 			invokes.RemoveAll(i => i.target == (object)mb && (methodName == null || i.method == methodName));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour mb, string methodName)
-		{
-			return invokes.Exists(i => i.target == (object)mb && (methodName == null || i.method == methodName));
 		}
 
 		static void RunInvokes()

@@ -3,15 +3,13 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 {
     public class Invitation
     {
-        public Invitation(string invitationId, Participant inviter, uint variant)
+        public Invitation(string invitationId, Participant inviter)
         {
             InvitationId = invitationId;
             Inviter = inviter;
-            Variant = variant;
         }
 
         public string InvitationId { get; private set; }
         public Participant Inviter { get; private set; }
-        public uint Variant { get; private set; }
     }
 }

@@ -13,14 +13,12 @@ namespace GooglePlayGames.BasicApi.Multiplayer
             DisplayName = displayName;
             Status = status;
             Player = player;
-            IsConnectedToRoom = connectedToRoom;
         }
 
         public string ParticipantId { get; private set; }
         public string DisplayName { get; private set; }
         public ParticipantStatus Status { get; private set; }
         public Player Player { get; private set; }
-        public bool IsConnectedToRoom { get; private set; }
 
         public int CompareTo(Participant other)
         {

@@ -3,13 +3,11 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 {
     public class Player
     {
-        public Player(string displayName, string playerId)
+        public Player(string displayName)
         {
             DisplayName = displayName;
-            PlayerId = playerId;
         }
 
         public string DisplayName { get; private set; }
-        public string PlayerId { get; private set; }
     }
 }

@@ -8,7 +8,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 
 namespace GooglePlayGames.BasicApi.Multiplayer
@@ -91,14 +90,6 @@ namespace GooglePlayGames.BasicApi.Multiplayer
             return n;
         }
 
-        // Blocks until a callback is queued (true) or the time is up (false).
-        public bool Wait(int milliseconds)
-        {
-            DateTime end = DateTime.UtcNow.AddMilliseconds(milliseconds);
-            while (queue.IsEmpty && DateTime.UtcNow < end) Thread.Sleep(1);
-            return !queue.IsEmpty;
-        }
-
         public void CreateQuickGame(uint minOpponents, uint maxOpponents, uint variant, RealTimeMultiplayerListener listener)
         {
             NewRoom(listener, "QUICK", minOpponents, maxOpponents, variant);
@@ -138,7 +129,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 
         public Participant GetSelf()
         {
-            return new Participant(Id, Name, connected ? Participant.ParticipantStatus.ConnectionEstablished : Participant.ParticipantStatus.Joined, new Player(Name, Id), connected);
+            return new Participant(Id, Name, connected ? Participant.ParticipantStatus.ConnectionEstablished : Participant.ParticipantStatus.Joined, new Player(Name), connected);
         }
 
         public List<Participant> GetConnectedParticipants()
@@ -188,8 +179,8 @@ namespace GooglePlayGames.BasicApi.Multiplayer
         {
             if (f[0] == "INVITATION")
             {
-                Participant inviter = new Participant(f[3], f[4], Participant.ParticipantStatus.Joined, new Player(f[4], f[3]), true);
-                if (OnInvitation != null) OnInvitation(new Invitation(f[1], inviter, uint.Parse(f[2])));
+                Participant inviter = new Participant(f[3], f[4], Participant.ParticipantStatus.Joined, new Player(f[4]), true);
+                if (OnInvitation != null) OnInvitation(new Invitation(f[1], inviter));
                 return;
             }
             // Frames of a room this copy has left are dropped.
@@ -197,9 +188,6 @@ namespace GooglePlayGames.BasicApi.Multiplayer
             RealTimeMultiplayerListener l = listener;
             switch (f[0])
             {
-                case "PROGRESS":
-                    l.OnRoomSetupProgress(float.Parse(f[2]));
-                    break;
                 case "ROOM":
                     if (f.Length == 2)
                     {
@@ -209,7 +197,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer
                         break;
                     }
                     for (int i = 2; i < f.Length; i += 2)
-                        participants.Add(new Participant(f[i], f[i + 1], Participant.ParticipantStatus.ConnectionEstablished, new Player(f[i + 1], f[i]), true));
+                        participants.Add(new Participant(f[i], f[i + 1], Participant.ParticipantStatus.ConnectionEstablished, new Player(f[i + 1]), true));
                     l.OnPeersConnected(participants.Select(p => p.ParticipantId).Where(p => p != Id).ToArray());
                     connected = true;
                     l.OnRoomConnected(true);

@@ -3,7 +3,6 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 {
     public interface RealTimeMultiplayerListener
     {
-        void OnRoomSetupProgress(float percent);
         void OnRoomConnected(bool success);
         void OnLeftRoom();
         void OnPeersConnected(string[] participantIds);

@@ -87,7 +87,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer
                     r = rooms.FirstOrDefault(x => x.quick && !x.connected && x.variant == uint.Parse(f[4]));
                     if (r == null) rooms.Add(r = new Room { quick = true, min = uint.Parse(f[2]), variant = uint.Parse(f[4]) });
                     Join(me, r, f[1]);
-                    if (r.members.Count > r.min) Connect(r); else Progress(r);
+                    if (r.members.Count > r.min) Connect(r);
                     break;
                 case "INVITE":
                     Leave(me);
@@ -141,7 +141,6 @@ namespace GooglePlayGames.BasicApi.Multiplayer
             r.members.Remove(me);
             if (r.members.Count == 0) rooms.Remove(r);
             else if (r.connected) foreach (Conn m in r.members) Send(m, null, "GONE", m.token, me.id);
-            else if (r.quick) Progress(r);
             else Check(r);
         }
 
@@ -160,11 +159,6 @@ namespace GooglePlayGames.BasicApi.Multiplayer
             List<string> list = new List<string>();
             foreach (Conn m in r.members.OrderBy(m => m.id, StringComparer.Ordinal)) { list.Add(m.id); list.Add(m.name); }
             foreach (Conn m in r.members) Send(m, null, new[] { "ROOM", m.token }.Concat(list).ToArray());
-        }
-
-        static void Progress(Room r)
-        {
-            foreach (Conn m in r.members) Send(m, null, "PROGRESS", m.token, (100 * r.members.Count / (r.min + 1)).ToString());
         }
 
         static void Send(Conn c, byte[] body, params string[] f)
