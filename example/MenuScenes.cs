@@ -30,7 +30,7 @@ public static partial class SceneBuilders
 			game.gameObject.Button(modes[i], null).GetComponent<Image>().sprite = Build.Sprite(modes[i + 1]);
 		game.gameObject.Child("invitations").Animator();
 		game.gameObject.Button("invitations/button", "Invitation");
-		SingleplayerMenu single = Menu<SingleplayerMenu>("singleplayer_menu", "Start", "3 Bots", "5 Bots", "8 Bots", "Back");
+		SingleplayerMenu single = Menu<SingleplayerMenu>("singleplayer_menu", "Start", "3 Players", "5 Players", "8 Players", "Back");
 		for (int i = 0; i < 3; i++) single.transform.FindChild("mask/buttons/sub_" + i + "/button").gameObject.Animator();
 		OptionMenu option = Menu<OptionMenu>("option_menu", null, "Sound", "Music", "Vibration", "Back");
 		option.audioOn = Build.Sprite("audio_on");

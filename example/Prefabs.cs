@@ -85,7 +85,7 @@ public static class Prefabs
 	public static GameObject Box(bool destructible)
 	{
 		GameObject box = Build.Prefab(destructible ? "box" : "wall", destructible ? "DestructibleBox" : "UndestructibleBox");
-		box.Box(0.9f);
+		box.Box(1f);
 		if (destructible) box.Add<BoxScript>();
 		return box;
 	}

@@ -38,7 +38,7 @@ public static partial class SceneBuilders
 		social.Add<PlayGameManager>();
 		social.Add<SocialBoards>();
 		Build.Go("Shop").Add<Shop>();
-		Build.Go("Advertising").Add<Advertising>().gameID = "1003843";
+		Build.Go("Advertising").Add<Advertising>().gameID = "UNITY_ADS_GAME_ID";
 
 		GameObject batch = Build.Go("BatchManager");
 		batch.Add<BatchPlugin>();

@@ -159,8 +159,8 @@ public class GPMultiplayerGameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Starts once every participant's name has been in the lobby for startDelay: the host rolls
-	/// the map and sends it, the others wait for it.
+	/// Starts once every participant's name has been in the lobby for startDelay, with at least one
+	/// opponent in the room: the host rolls the map and sends it, the others wait for it.
 	/// </summary>
 	private void TryStartGame()
 	{
@@ -168,6 +168,11 @@ public class GPMultiplayerGameManager : MonoBehaviour
 			return;
 
 		List<Participant> participants = PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants();
+		if (participants.Count < 2)
+		{
+			namesInSince = -1f;
+			return;
+		}
 		foreach (Participant participant in participants)
 		{
 			if (!names.ContainsKey(participant.ParticipantId))

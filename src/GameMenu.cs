@@ -206,8 +206,8 @@ public class GameMenu : Menu {
 	}
 
 	/// <summary>
-	/// Reopens a pending invitation: an auto-accepted one gets its own dialog, otherwise clearing
-	/// nothing and setting the flag lets the next Update show the request.
+	/// Reopens a pending invitation: an auto-accepted one gets its own dialog, otherwise keeping
+	/// the request and clearing the flag lets the next Update show it.
 	/// </summary>
 	private void InvitationButton_OnClick() {
 
@@ -270,9 +270,8 @@ public class GameMenu : Menu {
 
 		} else {
 
-			// Sets the flag so Update does not open the invitation dialog while this one is
-			// handled.
-			showInvitationDialog = true;					
+			// Clears the flag so the next Update opens the invitation dialog again.
+			showInvitationDialog = false;					
 
 		}
 

@@ -37,8 +37,6 @@ public class PlayerAction : MonoBehaviour, IPauseable
         b = CustomInput.GetButtonUp("PlaceBomb");
         if (b && CanPlaceBomb())
         {
-            GameResults.placedBombs++;
-
             Vector3 pos = transform.position;
             // Snaps to the floor tile: (3.6, 0.8, -2.4) becomes (4, 0, -2). An active bomb already
             // on that tile blocks placing.
@@ -59,6 +57,7 @@ public class PlayerAction : MonoBehaviour, IPauseable
                 }
             }
             
+            GameResults.placedBombs++;
             BombScript bomb = PlaceBomb(pos, 0);
 
             // Raised only for bombs placed by input here, so bombs placed from network messages

@@ -203,6 +203,9 @@ public class GameplayTests
 		GameObject[] bots = Tagged("Bot");
 		Play.Wait(1f);
 
+		// The stick is held into the pause.
+		Vector3 start = player.transform.position;
+		Push(new[] { Vector3.right, Vector3.left, Vector3.forward, Vector3.back }.First(d => Free(start + d)));
 		Input.KeyDown(KeyCode.Escape);
 		Input.KeyUp(KeyCode.Escape);
 		Steps(2);
@@ -210,8 +213,6 @@ public class GameplayTests
 		Assert.True(menu.GetBool("Show"));
 		Vector3[] at = bots.Select(b => b.transform.position).ToArray();
 		Vector3 here = player.transform.position;
-		Push(Vector3.right);
-		Push(Vector3.left);
 		Play.Wait(4f);
 		Lift();
 		Assert.True(bomb.activeSelf);
@@ -288,7 +289,7 @@ public class GameplayTests
 	[Fact]
 	public void TouchControls_WriteCustomInputAndHideForAJoystick()
 	{
-		Field();
+		GameObject player = Field();
 		Push(Vector3.right);
 		Assert.Equal(1f, CustomInput.GetAxis("Horizontal"));
 		Assert.Equal(0f, CustomInput.GetAxis("Vertical"));
@@ -303,6 +304,16 @@ public class GameplayTests
 		Host.Step();
 		Lift();
 		Assert.Equal(0f, CustomInput.GetAxis("Horizontal"));
+
+		// Turning left under the top wall, the dude slides on along its blocks.
+		player.GetComponent<PlayerMovement>().enabled = true;
+		player.transform.position = new Vector3(3, 0, 2);
+		Push(Vector3.forward);
+		Play.Wait(0.2f);
+		Input.TouchMove(Stick + new Vector2(-40f, 0f));
+		Play.Wait(0.8f);
+		Lift();
+		Assert.True(player.transform.position.x < 1f, "held at " + player.transform.position);
 
 		Swipe swipe = new GameObject("swipe").AddComponent<Swipe>();
 		swipe.xAxisName = "SwipeX";
@@ -391,12 +402,27 @@ public class GameplayTests
 		Play.Clean();
 	}
 
+	/// <summary>How far the dude gets in half a second walking right from a standstill at (-3,0,0), facing up; then back to 0,0.</summary>
+	static float Walk(GameObject player)
+	{
+		player.transform.position = new Vector3(-3, 0, 0);
+		player.transform.rotation = Quaternion.identity;
+		Push(Vector3.right);
+		Play.Wait(0.5f);
+		Lift();
+		float walked = player.transform.position.x + 3f;
+		player.transform.position = Vector3.zero;
+		return walked;
+	}
+
 	[Fact]
 	public void PowerUps_RaiseSlotsRangeSpeedAndShortenTheFuse()
 	{
 		GameObject player = Field();
 		PlayerAction action = player.GetComponent<PlayerAction>();
 		action.enabled = true;
+		player.GetComponent<PlayerMovement>().enabled = true;
+		float before = Walk(player);
 		PowerUpPoolerScript pool = PowerUpPoolerScript.current;
 		GameObject[] items = { pool.GetPooledSlot(), pool.GetPooledRange(), pool.GetPooledSpeed() };
 		foreach (GameObject item in items.Concat(Enumerable.Range(0, 5).Select(i => pool.GetPooledTime())))
@@ -407,9 +433,12 @@ public class GameplayTests
 			Assert.False(item.activeSelf);
 		}
 		Assert.Equal(8, GameResults.collectedItems);
-		Assert.Equal(4.5f, player.GetComponent<PlayerMovement>().movespeed);
+		Assert.True(Walk(player) > before * 1.2f, "no faster than " + before);
 
 		Tap(Fire);
+		// The tile is taken: a second press lays nothing and counts nothing.
+		Tap(Fire);
+		Assert.Equal(1, GameResults.placedBombs);
 		BombScript bomb = player.GetComponent<BombPoolerScript>().pooledObjects.Single(b => b.activeSelf).GetComponent<BombScript>();
 		Assert.Equal(2, bomb.range);
 		player.transform.position = new Vector3(0, 0, 2);
@@ -417,7 +446,7 @@ public class GameplayTests
 		player.transform.position = new Vector3(-2, 0, 2);
 		Tap(Fire);
 		Assert.Equal(2, player.GetComponent<BombPoolerScript>().pooledObjects.Count(b => b.activeSelf));
-		Play.Wait(0.85f);
+		Play.Wait(0.75f);
 		Assert.True(bomb.gameObject.activeSelf);
 		Assert.True(Play.Until(() => !bomb.gameObject.activeSelf, 0.2f));
 		Play.Clean();

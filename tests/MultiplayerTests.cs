@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using GooglePlayGames.BasicApi.Multiplayer;
+using Soomla.Store;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -38,7 +39,6 @@ public class MultiplayerTests
 
 		public T Last<T>() where T : BaseTransport { return got.OfType<T>().LastOrDefault(); }
 
-		public void OnRoomSetupProgress(float percent) { }
 		public void OnRoomConnected(bool success) { room = success; if (success) Send(new GPName { name = name }); }
 		public void OnLeftRoom() { }
 		public void OnPeersConnected(string[] ids) { }
@@ -207,9 +207,20 @@ public class MultiplayerTests
 			Assert.False(PlayGameManager.hasInvitationRequest);
 			Assert.Null(Go(Invitation + "text"));
 
+			// Accepted without energy: the energy dialog, then the Invitation button brings the request back.
+			StoreInventory.TakeItem("one_energy_pack", 10);
+			PlayerPrefs.SetString("reload", DateTime.UtcNow.ToString());
 			zoe.room = null;
 			zoe.client.CreateWithInvitationScreen(1, 7, 0, zoe);
 			Assert.True(Until(zoe, () => Go(Invitation + "text") != null, 5f));
+			Play.Click(Invitation + "yes");
+			Play.Click("Dialog3Buttons/dialog_3_buttons/body/decline");
+			Play.Click("Message/message/body/ok");
+			Assert.True(Play.Until(() => StoreInventory.GetItemBalance("one_energy_pack") == 1, 1f));
+			Assert.True(Play.Get<Animator>("game_menu/invitations").GetBool("Show"));
+			Play.Click("game_menu/invitations/button");
+			Host.Step();
+			Assert.Equal("Zoe is challenging you!", Play.Get<Text>(Invitation + "text").text);
 			Play.Click(Invitation + "yes");
 			Assert.True(Until(zoe, () => zoe.Last<GPGameSetup>() != null, 10f));
 			Host.Step();
@@ -229,6 +240,16 @@ public class MultiplayerTests
 			Play.Click("lobby/back");
 			Assert.True(Until(ann, () => ann.gone.Contains("p_Tester"), 5f));
 			Assert.NotNull(Go("lobby/start_panel/start_panel"));
+
+			// Ann leaves the lobby: alone in the room, this side starts no match and can go back.
+			ann.got.Clear();
+			Play.Click("lobby/start_panel/start_panel/quick_game");
+			ann.client.CreateQuickGame(1, 7, 0, ann);
+			Assert.True(Until(ann, () => ann.Last<GPName>() != null, 5f));
+			ann.client.LeaveRoom();
+			Play.Wait(4f);
+			Assert.False(Play.Get<GameControllerScript>("game_controller").GameStartet);
+			Play.Click("lobby/back");
 
 			ann.got.Clear();
 			Play.Click("lobby/start_panel/start_panel/quick_game");

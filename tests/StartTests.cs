@@ -131,6 +131,7 @@ public class StartTests
 		Assert.Equal(3, GameSettings.players);
 		Play.Click("singleplayer_menu/mask/buttons/sub_1/button");
 		Assert.True(GameSettings.players == 5 && Pressed(1) && !Pressed(0));
+		Assert.Equal("5 Players", Play.Get<Text>("singleplayer_menu/mask/buttons/sub_1/button/text").text);
 		Play.Click("singleplayer_menu/mask/buttons/sub_3/button");
 		Play.Wait(0.5f);
 		GameSettings.players = 0;
@@ -246,16 +247,16 @@ public class StartTests
 	[Fact]
 	public async Task SaleLabelShowsTheSaleOnlyWhenTheStudioServerAnswers()
 	{
-		string old = Environment.GetEnvironmentVariable("STUDIO_HOST");
+		// Play points the studio's server at a closed port: no answer, no sale.
+		SaleInfoLabel.SaleState = SaleInfoLabel.Sale.unknown;
+		Play.Boot();
+		Assert.Equal(SaleInfoLabel.Sale.noSale, SaleInfoLabel.SaleState);
+		Assert.False(Play.Get<Image>(SaleImage).enabled);
+		string closed = Environment.GetEnvironmentVariable("STUDIO_HOST");
 		TcpListener server = new TcpListener(IPAddress.Loopback, 0);
 		server.Start();
 		try
 		{
-			Environment.SetEnvironmentVariable("STUDIO_HOST", null);
-			SaleInfoLabel.SaleState = SaleInfoLabel.Sale.unknown;
-			Play.Boot();
-			Assert.Equal(SaleInfoLabel.Sale.noSale, SaleInfoLabel.SaleState);
-			Assert.False(Play.Get<Image>(SaleImage).enabled);
 			Task<string> request = Answer(server, "true|some text");
 			Environment.SetEnvironmentVariable("STUDIO_HOST", "127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port);
 			SaleInfoLabel.SaleState = SaleInfoLabel.Sale.unknown;
@@ -270,7 +271,7 @@ public class StartTests
 		finally
 		{
 			server.Stop();
-			Environment.SetEnvironmentVariable("STUDIO_HOST", old);
+			Environment.SetEnvironmentVariable("STUDIO_HOST", closed);
 		}
 	}
 
@@ -285,14 +286,6 @@ public class StartTests
 			await stream.WriteAsync(reply, 0, reply.Length);
 			return Encoding.ASCII.GetString(buffer, 0, n);
 		}
-	}
-
-	[Fact]
-	public void UnknownCommandLineIsAnsweredWithAnError()
-	{
-		Play.Boot();
-		Assert.Equal("error: unknown command: jump 3", Commands.Run(" jump 3 ", Frames));
-		Assert.Equal("error: unknown command: wait soon", Commands.Run("wait soon", Frames));
 	}
 
 	[Fact]

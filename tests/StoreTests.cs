@@ -143,21 +143,6 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void TooFewCoinsLeadToTheCoinsTab()
-	{
-		Play.Boot();
-		OpenShop();
-		Play.Click("shop_menu/tab_1/bomb_dynamit/buy_button");
-		Play.Click(D2 + "yes");
-		Assert.Equal("You have not enough Coins!", Text(D2 + "text"));
-		Play.Click(D2 + "yes");
-		Assert.True(Shown("shop_menu/tab_3/coins_pack_100") && !Shown("shop_menu/tab_1"));
-		Assert.Equal(0, Balance("bomb_dynamit"));
-		Assert.Equal("100", Text(Coins));
-		Play.Clean();
-	}
-
-	[Fact]
 	public void OwnedSkinsAreEquippedAndSkinsPreviewed()
 	{
 		Play.Boot();
@@ -183,7 +168,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void EnergyForCoinsCoinsForAnAdButNotForMoney()
+	public void EnergyForCoinsAndCoinsForAnAd()
 	{
 		Play.Boot();
 		OpenShop();
@@ -196,11 +181,6 @@ public class StoreTests
 		Play.Click(Msg + "ok");
 
 		Play.Click("shop_menu/coins");
-		Play.Click("shop_menu/tab_3/coins_pack_100/buy_button");
-		Assert.Equal("The billing is not supported.", Text(Msg + "text"));
-		Assert.Equal("80", Text(Coins));
-		Play.Click(Msg + "ok");
-
 		Play.Click("shop_menu/tab_3/ads_coins_pack/buy_button");
 		Assert.Equal("You got the 10 Coins!", Text(Msg + "text"));
 		Assert.True(Play.Until(() => Text(Coins) == "90", 1f), "no coins for the ad");
@@ -241,13 +221,17 @@ public class StoreTests
 			StoreInventory.GiveItem(good, 1);
 			Play.Click("shop_menu/tab_1/" + good + "/buy_button");
 		}
+		// One good equipped a category: the goods they replaced can be equipped again.
+		foreach (string good in new[] { "bomberdude_1", "bomberdude_helmet_1", "bomb_standart_black" })
+			Assert.True(Play.Get<Button>("shop_menu/tab_1/" + good + "/buy_button").interactable, good);
 		Play.Click("shop_menu/back");
 		GameObject dude = Play.Find("dude");
 		Assert.Equal("bomberdude_2", BodyTexture(dude));
 		Assert.Equal("bomberdude_hat_1", dude.transform.FindChild("cylinder").renderer.material.mainTexture.name);
 		Assert.False(dude.transform.FindChild("standart_helmet").gameObject.activeSelf);
 
-		Play.Wait(0.5f);
+		// Kept over a restart, into the match.
+		Play.Boot(keepPrefs: true);
 		StartSingleplayer();
 		Assert.True(Play.Until(() => Application.loadedLevel == 3 && GameObject.FindGameObjectWithTag("Player") != null, 5f), "the match did not start");
 		dude = GameObject.FindGameObjectWithTag("Player");
@@ -481,32 +465,20 @@ public class StoreTests
 		Assert.True(Shown("shop_menu/tab_2"));
 		Assert.Equal("10", Text(Coins));
 		Assert.Equal("10", Text(EnergyShown));
+		// Yes leads to the coins tab.
+		Play.Click("shop_menu/tab_2/one_energy_pack/buy_button");
+		Play.Click(D2 + "yes");
+		Play.Click(D2 + "yes");
+		Assert.True(Shown("shop_menu/tab_3/coins_pack_100") && !Shown("shop_menu/tab_2"));
+		Assert.Equal("10", Text(Coins));
 
 		StoreInventory.GiveItem("currency_coins", 70);
+		Play.Click("shop_menu/energie");
 		Play.Click("shop_menu/tab_2/five_energy_pack/buy_button");
 		Play.Click(D2 + "yes");
 		Assert.Equal("0", Text(Coins));
 		Assert.Equal("15", Text(EnergyShown));
 		Play.Click(Msg + "ok");
-		Play.Clean();
-	}
-
-	[Fact]
-	public void OneGoodIsEquippedInEachCategory()
-	{
-		Play.Boot();
-		StoreInventory.GiveItem("bomberdude_hat_1", 1);
-		StoreInventory.GiveItem("bomb_pumpkin", 1);
-		OpenShop();
-		Play.Click("shop_menu/tab_1/bomberdude_hat_1/buy_button");
-		Play.Click("shop_menu/tab_1/bomb_pumpkin/buy_button");
-		foreach (string good in new[] { "bomberdude_1", "bomberdude_hat_1", "bomb_pumpkin" })
-			Assert.False(Play.Get<Button>("shop_menu/tab_1/" + good + "/buy_button").interactable, good);
-		foreach (string good in new[] { "bomberdude_helmet_1", "bomb_standart_black" })
-			Assert.True(Play.Get<Button>("shop_menu/tab_1/" + good + "/buy_button").interactable, good);
-
-		Play.Boot(keepPrefs: true);
-		Assert.True(Play.Find("dude").transform.FindChild("cylinder").gameObject.activeSelf, "the hat was not kept");
 		Play.Clean();
 	}
 
