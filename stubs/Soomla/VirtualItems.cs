@@ -94,10 +94,10 @@ namespace Soomla.Store
 		}
 	}
 
-	// Owned at most once; one equipped in its category, whatever the equipping model (the game's goods are all CATEGORY).
+	// Owned at most once; one equipped in its category.
 	public class EquippableVG : VirtualGood
 	{
-		public enum EquippingModel { LOCAL, CATEGORY, GLOBAL }
+		public enum EquippingModel { CATEGORY }
 
 		public EquippableVG(EquippingModel equippingModel, string name, string description, string itemId, PurchaseType purchaseType)
 			: base(name, description, itemId, purchaseType)

@@ -122,7 +122,7 @@ namespace UnityEngine
 				Coroutine c = routines[i];
 				if (c.done || c.frame >= Host.frame) continue;
 				if (c.kind == Request) c.www.Wait();
-				if (c.kind == NextFrame || c.kind == Seconds && Host.now + 1e-9 >= c.until || c.kind == Request && c.www.isDone) Run(c);
+				if (c.kind == NextFrame || c.kind == Seconds && Host.now + 1e-9 >= c.until || c.kind == Request && c.www.done) Run(c);
 			}
 		}
 

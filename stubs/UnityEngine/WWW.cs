@@ -15,7 +15,7 @@ namespace UnityEngine
 		static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(10) };
 
 		readonly Task task;
-		volatile bool done;
+		internal volatile bool done;
 		string _error;
 		byte[] _bytes = new byte[0];
 
@@ -46,7 +46,6 @@ namespace UnityEngine
 			done = true;
 		}
 
-		public bool isDone { get { return done; } }
 		public string error { get { return done ? _error : null; } }
 		public string text { get { return done ? Encoding.UTF8.GetString(_bytes) : string.Empty; } }
 
