@@ -168,18 +168,10 @@ public class GPMultiplayerGameManager : MonoBehaviour
 			return;
 
 		List<Participant> participants = PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants();
-		if (participants.Count < 2)
+		if (participants.Count < 2 || !participants.TrueForAll(participant => names.ContainsKey(participant.ParticipantId)))
 		{
 			namesInSince = -1f;
 			return;
-		}
-		foreach (Participant participant in participants)
-		{
-			if (!names.ContainsKey(participant.ParticipantId))
-			{
-				namesInSince = -1f;
-				return;
-			}
 		}
 		if (namesInSince < 0f)
 			namesInSince = Time.time;
