@@ -127,8 +127,9 @@ public class BotHealth : MonoBehaviour, IPauseable
 
 	IEnumerator OnHit(BombScript bomb)
 	{
-		// Hits after death neither lower health nor count kills.
-		if(playerDead)
+		// Hits after death, or after the fatal one in the same frame, neither lower health nor count
+		// kills.
+		if(playerDead || health <= 0)
 			yield break;
 		
 		health--;

@@ -78,18 +78,18 @@ public class EnviAgent : MonoBehaviour {
 			{
 				BombScript bomb = bombObject.GetComponent<BombScript>();
 				// Marks cells along the bomb's row and column as dangerous.
-				for (int i = -bomb.range; i < bomb.range * 2; i++) 
+				for (int i = -bomb.range; i <= bomb.range; i++) 
 				{
 					Vector3 position = gameSetup.AbsToRelativ(bomb.transform.position);
 					position.x += i;
 					int index = GridList<EnviNode>.Vector3ToIndex (position);
 					// The bounds check keeps lookups inside the 187-cell grid.
-					if(index > 0 && index < 187 && nodes[index] != null)
+					if(index >= 0 && index < 187 && nodes[index] != null)
 						nodes[index].dangerous = true;
 					position = gameSetup.AbsToRelativ(bomb.transform.position);
 					position.z += i;
 					index = GridList<EnviNode>.Vector3ToIndex (position);
-					if(index > 0 && index < 187 && nodes[index] != null)
+					if(index >= 0 && index < 187 && nodes[index] != null)
 						nodes[index].dangerous = true;
 				}
 			}

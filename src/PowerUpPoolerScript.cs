@@ -55,7 +55,8 @@ public class PowerUpPoolerScript : MonoBehaviour
 	/// </summary>
 	public GameObject GetRandomPowerUp()
 	{
-		Proportion prop = null;
+		// The last entry takes what the weights leave over, so a pick is always made.
+		Proportion prop = proportions[proportions.Length - 1];
 		// With weights 0.4, 0.3, 0.2, 0.1 and r = 0.75: 0.75 is not below 0.4, so r becomes 0.35;
 		// 0.35 is not below 0.3, so r becomes 0.05; 0.05 is below 0.2, so speed is chosen.
 		float r = UnityEngine.Random.value;
@@ -66,7 +67,6 @@ public class PowerUpPoolerScript : MonoBehaviour
 				prop = p;
 				break;
 			}
-			// If the weights sum to less than r, no entry matches and prop stays null.
 			r -= p.prob;
 		}
 

@@ -5,7 +5,7 @@ using UnityEngine;
  * On-screen joystick control for touch screen devices.
  * Allows setting of axis via given name.
  */
-[RequireComponent(typeof(Collider))]
+[RequireComponent(typeof(Collider2D))]
 public class TouchJoystick : MonoBehaviour, IPauseable
 {
     // The name of the horizontal axis for this joystick.
@@ -146,13 +146,13 @@ public class TouchJoystick : MonoBehaviour, IPauseable
                     // only y = 0.8.
                     if (Math.Abs(backgroundVector.normalized.x) > Math.Abs(backgroundVector.normalized.y))
                     {
-                        CustomInput.SetAxis(xAxisName, backgroundVector.normalized.x);
+                        CustomInput.SetAxis(xAxisName, invertXAxis ? -backgroundVector.normalized.x : backgroundVector.normalized.x);
                         CustomInput.SetAxis(yAxisName, 0);
                     }
                     else
                     {
                         CustomInput.SetAxis(xAxisName, 0);
-                        CustomInput.SetAxis(yAxisName, backgroundVector.normalized.y);
+                        CustomInput.SetAxis(yAxisName, invertYAxis ? -backgroundVector.normalized.y : backgroundVector.normalized.y);
                     }
                 }
                 else

@@ -22,10 +22,6 @@ public class ZombiAgent : MonoBehaviour, IPauseable {
       naviAgent = GetComponent<NaviAgent>();
       enviAgent = GetComponent<ZombieEnviAgent>();
       player = GameObject.FindGameObjectWithTag(Tags.player).transform;
-      
-      // OnEnable also starts MakeDamage, so a second damage loop may be running alongside this
-      // one.
-      StartCoroutine (MakeDamage ());
   }
   
   void Update ()

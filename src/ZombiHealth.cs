@@ -114,7 +114,7 @@ public class ZombiHealth : MonoBehaviour, IPauseable {
   }
   
   System.Collections.IEnumerator OnHit (BombScript bomb) {
-    if (playerDead) yield break;
+    if (playerDead || health <= 0) yield break;
     
     health--;
     

@@ -20,10 +20,15 @@ public class ZombieEnviAgent : MonoBehaviour {
     naviAgent = GetComponent<NaviAgent>();
   }
   
+  // Deactivation stops the coroutine, so a respawned zombie starts it again.
+  void OnEnable () {
+    StartCoroutine (UpdateMap ());
+  }
+  
   /// <summary>
   /// Rebuilds the reachable tile map and bomb danger marks every updateRate seconds.
   /// </summary>
-  IEnumerator Start ()
+  IEnumerator UpdateMap ()
   {
     while (true) {
       nodeCheck.Clear();
@@ -33,20 +38,19 @@ public class ZombieEnviAgent : MonoBehaviour {
       GameObject[] bombObjects = GameObject.FindGameObjectsWithTag(Tags.bomb);
       foreach (GameObject go in bombObjects) {
         BombScript bomb = go.GetComponent<BombScript>();
-        // Marks tiles along both axes starting range tiles before the bomb; index 0 is skipped by
-        // the bounds check.
-        for (int i = -bomb.range; i < bomb.range * 2; i++) {
+        // Marks tiles along both axes from range tiles before the bomb to range tiles after it.
+        for (int i = -bomb.range; i <= bomb.range; i++) {
           Vector3 pos = gameSetup.AbsToRelativ(bomb.transform.position);
           pos.x += i;
           int index = GridList<EnviNode>.Vector3ToIndex(pos);
-          if (index > 0 && index < GridList<EnviNode>.Cap && nodes[index] != null) {
+          if (index >= 0 && index < GridList<EnviNode>.Cap && nodes[index] != null) {
             nodes[index].dangerous = true;
           }
           
           pos = gameSetup.AbsToRelativ(bomb.transform.position);
           pos.z += i;
           index = GridList<EnviNode>.Vector3ToIndex(pos);
-          if (index > 0 && index < GridList<EnviNode>.Cap && nodes[index] != null) {
+          if (index >= 0 && index < GridList<EnviNode>.Cap && nodes[index] != null) {
             nodes[index].dangerous = true;
           }
         }

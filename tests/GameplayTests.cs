@@ -127,8 +127,16 @@ public class GameplayTests
 		GameObject player = StartSingle(0);
 		GameObject[] bots = Tagged("Bot");
 		Assert.Equal(2, bots.Length);
-		Assert.True(Play.Until(() => player.GetComponent<PlayerAction>().enabled, 6f));
 		PlayerAction action = player.GetComponent<PlayerAction>();
+		// A range 2 bomb three cells left of the bot at (7,0,4): its scan marks the cross two cells
+		// each way, so the bot's own cell stays safe.
+		action.CollectPowerUp(PowerUps.range);
+		action.PlaceBomb(new Vector3(4, 0, 4), 0f);
+		Play.Wait(0.6f);
+		EnviNode[] scanned = bots.Single(b => b.transform.position == new Vector3(7, 0, 4)).GetComponent<EnviAgent>().nodes.Where(n => n != null).ToArray();
+		Assert.True(scanned.Single(n => n.position == new Vector3(6, 0, 4)).dangerous);
+		Assert.False(scanned.Single(n => n.position == new Vector3(7, 0, 4)).dangerous);
+		Assert.True(Play.Until(() => player.GetComponent<PlayerAction>().enabled, 6f));
 		foreach (GameObject bot in bots)
 		{
 			Vector3 p = bot.transform.position;

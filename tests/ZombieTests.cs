@@ -38,6 +38,8 @@ public class ZombieTests
 
 		// After the countdown the zombies come out of spawn points, walk to the player and bite.
 		Assert.True(Play.Until(() => live.fillAmount < 1f, 30f), "no zombie reached the player");
+		// One bite a damage delay: the first takes 0.05.
+		Assert.Equal(0.95f, live.fillAmount, 3);
 		Assert.Equal("0", points.text);
 
 		// The player lays a bomb with the touch button where he stands, among the zombies.
@@ -115,6 +117,16 @@ public class ZombieTests
 		Assert.True(zombie.GetComponent<ZombiAgent>().enabled && zombie.GetComponent<NaviAgent>().enabled && zombie.GetComponent<ZombieSoundFx>().enabled);
 		Vector3 at = zombie.transform.position;
 		Assert.True(Play.Until(() => zombie.transform.position != at, 2f), "the zombie does not move");
+
+		// Its map is rebuilt again: a range 2 bomb three cells left of it marks two cells each way.
+		Vector3 cell = new Vector3(Mathf.Round(zombie.transform.position.x), 0, Mathf.Round(zombie.transform.position.z));
+		PlayerAction action = GameObject.FindGameObjectWithTag(Tags.player).GetComponent<PlayerAction>();
+		action.CollectPowerUp(PowerUps.range);
+		action.PlaceBomb(cell + Vector3.left * 3, 0f);
+		Play.Wait(0.6f);
+		EnviNode[] scanned = zombie.GetComponent<ZombieEnviAgent>().nodes.Where(n => n != null).ToArray();
+		Assert.Contains(scanned, n => n.dangerous);
+		Assert.False(scanned.Single(n => n.position == cell).dangerous);
 		Play.Clean();
 	}
 }
