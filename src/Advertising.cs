@@ -22,11 +22,12 @@ public class Advertising : MonoBehaviour
     /// Static, so it is shared by all callers and outlives scene loads.
     /// </summary>
     static Queue<AdvertisingRequest> requestQueue = new Queue<AdvertisingRequest>();
+    static bool isShowing;
 
     public static void ShowAdvertising(AdvertisingRequest request)
     {
-        // An empty queue is taken to mean that no ad is showing, so the request is shown at once.
-        if (requestQueue.Count == 0)
+        // Shown at once only when no ad is showing and nothing is queued.
+        if (!isShowing && requestQueue.Count == 0)
             instance.HandleRequest(request);
         else
             requestQueue.Enqueue(request);
@@ -94,6 +95,7 @@ public class Advertising : MonoBehaviour
         // callback.
         options.resultCallback = result =>
         {
+            isShowing = false;
             switch (result)
             {
                 case ShowResult.Failed:
@@ -114,6 +116,7 @@ public class Advertising : MonoBehaviour
                 HandleRequest(requestQueue.Dequeue());
             }
         };
+        isShowing = true;
         Advertisement.Show(null, options);
     }
 }

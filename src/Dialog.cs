@@ -85,7 +85,7 @@ public class Dialog2Buttons : MonoBehaviour
         }
         else
         {
-            DestroyImmediate(this);
+            DestroyImmediate(gameObject);
             return;
         }
         // These child paths must exist in the hierarchy, or FindChild returns null and the lookups
@@ -223,7 +223,7 @@ public class Dialog3Buttons : MonoBehaviour
         }
         else
         {
-            DestroyImmediate(this);
+            DestroyImmediate(gameObject);
             return;
         }
         // These child paths must exist in the hierarchy, or FindChild returns null and the lookups

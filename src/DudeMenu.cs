@@ -58,7 +58,7 @@ public class DudeMenu : MonoBehaviour
 			if(Mathf.Abs(angle) < deadZone)
 			{
 				// ... make the character look at the target immediately.
-				transform.LookAt(transform.position, transform.position + Vector3.forward);
+				transform.LookAt(transform.position + Vector3.forward);
 				// ... and set the angle to zero.
 				angle = 0f;
 			}
@@ -97,7 +97,7 @@ public class DudeMenu : MonoBehaviour
 		if(Mathf.Abs(angle) < deadZone)
 		{
 			// ... make the character look at the desired direction quickly.
-			transform.LookAt(transform.position, nav.desiredVelocity);
+			transform.LookAt(transform.position + nav.desiredVelocity);
 			// ... and set the angle to zero.
 			angle = 0f;
 		}

@@ -80,6 +80,8 @@ public class DudeNetworkProxy : MonoBehaviour
             GPMultiplayerListener.InstanceChanching += GPMultiplayerListener_InstanceChanchingPlayer;
             GPMultiplayerListener.InstanceChanged += GPMultiplayerListener_InstanceChangedPlayer;
 
+            GPMultiplayerListener_InstanceChangedPlayer();
+
             playerAction.OnPlaceBomb += OnPlaceBomb;
             playerAction.OnCollectPowerUp += OnCollectPowerUp;
 
@@ -245,9 +247,9 @@ public class DudeNetworkProxy : MonoBehaviour
 
             float extrapolationLength = (float)(interpolationTime - rhs.timestamp);
 
-            // This only runs up to one second past the newest pose; after that the body stays
-            // where it was last put. Example: x 4 at 9.75 and x 5 at 10.0, 0.1 s past, give x 5.4.
-            if (extrapolationLength < 1.0f)
+            // This only runs up to m_ExtrapolationLimit past the newest pose; after that the body
+            // stays where it was last put. Example: x 4 at 9.75 and x 5 at 10.0, 0.1 s past, give x 5.4.
+            if (extrapolationLength < m_ExtrapolationLimit)
             {
                 rigidbody.position = rhs.pos + (rhs.pos - lhs.pos) / (float)(rhs.timestamp - lhs.timestamp)
                     * extrapolationLength;

@@ -262,8 +262,8 @@ public class GameMenu : Menu {
 					},
 					OnDeclime = () => {
 						showInvitationDialog = false;
-						GPMultiplayerListener.DeclineInvitation(PlayGameManager.InvitationRequest);
-						PlayGameManager.ResetInvitationRequest();
+						GPMultiplayerListener.DeclineInvitation(PlayGameManager.AutoAcceptedInvitation);
+						PlayGameManager.ResetAutoAcceptedInvitation();
 					}
 					
 				});

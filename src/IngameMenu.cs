@@ -56,6 +56,8 @@ public class IngameMenu : MonoBehaviour {
 
 	public void Show() {
 		anim.SetBool(hash.show, true);
+		// A Resume still pending from a Hide just before would undo this pause.
+		CancelInvoke("Resume");
 		
 		//stop all MonoBehaviours
 		foreach (MonoBehaviour mono in FindObjectsOfType(typeof(MonoBehaviour)))

@@ -162,6 +162,7 @@ public class LobbyMenu : Menu {
 			StopCoroutine(searchTimeOut);
 		
 		searchForRoom = false;
+		connected = false;
 		stateText.text = "Disconnected...";
 		foreach (Transform playerItem in playerItems) {
 			playerItem.GetComponent<Image>().color = new Color(.4f, .4f, .4f, 1f);
@@ -194,6 +195,7 @@ public class LobbyMenu : Menu {
 		} else {
 			stateText.text = "Connection Failed";
 			startPanel.SetActive(true);
+			searchForRoom = false;
 		}
 	}
 	

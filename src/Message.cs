@@ -68,7 +68,7 @@ public class Message : MonoBehaviour
         }
         else
         {
-            DestroyImmediate(this);
+            DestroyImmediate(gameObject);
             return;
         }
 
@@ -137,12 +137,12 @@ public class Message : MonoBehaviour
 
     void OnOK_Clicked()
     {
-		// Hide runs before OnConfirm, so currentMessage may already be the next request when the
-		// callback is read.
+		// Keeps the request because Hide may replace currentMessage with the next queued one.
+		MessageRequest message = currentMessage;
 		Hide();
-        if (currentMessage.OnConfirm != null)
+        if (message.OnConfirm != null)
         {
-            currentMessage.OnConfirm();
+            message.OnConfirm();
         }
     }
 }

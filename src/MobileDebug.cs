@@ -22,8 +22,8 @@ public class MobileDebug : MonoBehaviour
 				{
 					GameObject go = Instantiate( Resources.Load ( "MobileDebug/mobile_debug", typeof( GameObject ) ) ) as GameObject;
 					_instance = go.GetComponent<MobileDebug>();
-					_instance.textMesh = go.transform.FindChild( "text" ).GetComponent<TextMesh>();
 				}
+				_instance.textMesh = _instance.transform.FindChild( "text" ).GetComponent<TextMesh>();
 			}
       
 			return _instance;

@@ -172,6 +172,17 @@ public class MultiplayerTests
 		using (Copy zoe = new Copy("p_Zoe", "Zoe"))
 		{
 			ToLobby();
+			// Zoe declines: the room fails, and back at the start panel her own invitation is shown.
+			Play.Click("lobby/start_panel/start_panel/play_with_friends");
+			Assert.True(Until(zoe, () => zoe.invitation != null, 5f));
+			zoe.client.DeclineInvitation(zoe.invitation.InvitationId);
+			Assert.True(Until(zoe, () => Play.Get<Text>("lobby/state_text").text == "Connection Failed", 5f));
+			zoe.client.CreateWithInvitationScreen(1, 7, 0, zoe);
+			Assert.True(Until(zoe, () => Go(Invitation + "text") != null, 5f));
+			Play.Click(Invitation + "no");
+			Assert.True(Until(zoe, () => zoe.room == false, 5f));
+
+			zoe.invitation = null;
 			Play.Click("lobby/start_panel/start_panel/play_with_friends");
 			Assert.True(Until(zoe, () => zoe.invitation != null, 5f));
 			Assert.Equal("Tester", zoe.invitation.Inviter.DisplayName);
@@ -199,6 +210,25 @@ public class MultiplayerTests
 		Play.Boot();
 		using (Copy zoe = new Copy("p_Zoe", "Zoe"))
 		{
+			// Accepted outside the game without energy: the Invitation button offers it, No Thanks declines it.
+			StoreInventory.TakeItem("one_energy_pack", 10);
+			PlayerPrefs.SetString("reload", DateTime.UtcNow.ToString());
+			RealTimeClient client = GooglePlayGames.PlayGamesPlatform.Instance.RealTime;
+			Action<Invitation> deliver = client.OnInvitation;
+			client.OnInvitation = i => GooglePlayGames.PlayGamesPlatform.Instance.InvitationDelegate(i, true);
+			zoe.client.CreateWithInvitationScreen(1, 7, 0, zoe);
+			Assert.True(Until(zoe, () => PlayGameManager.hasAutoAcceptedInvitation, 5f));
+			client.OnInvitation = deliver;
+			Play.Load(1);
+			Host.Step();
+			Play.Click("Dialog3Buttons/dialog_3_buttons/body/cancle");
+			Play.Click("game_menu/invitations/button");
+			Assert.Equal("Zoe is waiting on you!\n", Play.Get<Text>(Invitation + "text").text);
+			Play.Click(Invitation + "no");
+			Assert.True(Until(zoe, () => zoe.room == false, 5f));
+			Assert.False(PlayGameManager.hasAutoAcceptedInvitation);
+
+			zoe.room = null;
 			zoe.client.CreateWithInvitationScreen(1, 7, 0, zoe);
 			Assert.True(Until(zoe, () => Go(Invitation + "text") != null, 5f));
 			Assert.Equal("Zoe is challenging you!", Play.Get<Text>(Invitation + "text").text);
@@ -208,8 +238,6 @@ public class MultiplayerTests
 			Assert.Null(Go(Invitation + "text"));
 
 			// Accepted without energy: the energy dialog, then the Invitation button brings the request back.
-			StoreInventory.TakeItem("one_energy_pack", 10);
-			PlayerPrefs.SetString("reload", DateTime.UtcNow.ToString());
 			zoe.room = null;
 			zoe.client.CreateWithInvitationScreen(1, 7, 0, zoe);
 			Assert.True(Until(zoe, () => Go(Invitation + "text") != null, 5f));
@@ -262,6 +290,11 @@ public class MultiplayerTests
 			PlayerHealthScript health = Go("network_dude_1").GetComponent<PlayerHealthScript>();
 			Assert.True(Until(ann, () => health.health == 0f, 5f));
 			Assert.True(Play.Until(() => GameResults.win, 1f));
+
+			// This side leaves the room too: its dude stops sending poses.
+			DudeNetworkProxy proxy = Go("dude").GetComponent<DudeNetworkProxy>();
+			GPMultiplayerListener.LeaveRoom();
+			Assert.True(Play.Until(() => !proxy.enabled, 1f));
 		}
 		Play.Clean();
 	}
@@ -270,7 +303,14 @@ public class MultiplayerTests
 	public void QuickGameNobodyJoinsOffersWaitInviteOrMenu()
 	{
 		Play.Boot();
-		ToLobby();
+		// A room found and left before: the next search still times out.
+		using (Copy ann = new Copy("p_Ann", "Ann"))
+		{
+			QuickGame(ann, false);
+			Play.Click("lobby/back");
+			Assert.True(Until(ann, () => ann.gone.Contains("p_Tester"), 5f));
+		}
+		Play.Click("Message/message/body/ok");
 		Play.Click("lobby/start_panel/start_panel/quick_game");
 		const string dialog = "Dialog3Buttons/dialog_3_buttons/body/";
 		Play.Wait(59f);
@@ -312,7 +352,7 @@ public class MultiplayerTests
 			Transform other = Go("network_dude_1").transform;
 			double t0 = Time.time + 2f;
 			// Sent out of order; shown 0.1 s behind the clock: held at the oldest, then between two,
-			// then on along the last two for up to a second, then held.
+			// then on along the last two up to the proxy's extrapolation limit (0.5 s), then held.
 			ann.Send(Pose(t0 + 0.5, 1, 2), false);
 			ann.Send(Pose(t0, 0, 2), false);
 			ann.Send(Pose(t0 + 1, 3, 2), false);
@@ -327,7 +367,7 @@ public class MultiplayerTests
 			float held = other.position.x;
 			Play.Wait(0.5f);
 			Assert.Equal(held, other.position.x);
-			Assert.InRange(held, 6.8f, 7f);
+			Assert.InRange(held, 4.8f, 5f);
 
 			// Ann hosts: her answer to this side's ping, her clock 100 s ahead, sets the clock poses are
 			// shown on, half the round trip later.

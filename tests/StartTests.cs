@@ -327,6 +327,11 @@ public class StartTests
 		Assert.Equal(new[] { "B no", "C yes", "D yes" }, said);
 		Assert.False(Dialog2Buttons.isShowing);
 		Assert.Null(Play.Find("Dialog2Buttons/dialog_2_buttons"));
+		// A message confirmed while another waits answers its own callback.
+		foreach (string t in new[] { "E", "F" })
+			Message.ShowMessage(new MessageRequest { Titel = t, OnConfirm = () => said.Add(t + " ok") });
+		Play.Click("Message/message/body/ok");
+		Assert.Equal("E ok", said[said.Count - 1]);
 		Play.Clean();
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's MonoBehaviour (UnityEngine): coroutines and Invoke; the Host calls the messages (Awake, Start, Update...).
+// Stand-in for the Unity engine's MonoBehaviour (UnityEngine): coroutines, Invoke and CancelInvoke; the Host calls the messages (Awake, Start, Update...).
 using System.Collections;
 
 namespace UnityEngine
@@ -22,5 +22,6 @@ namespace UnityEngine
 
 		/// <summary>Calls the method by name after time seconds; skipped if the object is inactive by then.</summary>
 		public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time); }
+		public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
 	}
 }
