@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Carries no behaviour; only the constructor is defined.
+/// Carries no behaviour.
 /// </summary>
 public class BillingManager : MonoBehaviour
 {
-    public BillingManager() {}
 }

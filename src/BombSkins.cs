@@ -46,9 +46,9 @@ public class BombSkins : MonoBehaviour
 		// An empty skin is stored but leaves the visible bomb unchanged.
 		if(skin != string.Empty)
 		{
-			Transform standartBomb = this.transform.FindChild("bomb/standart");
-			Transform pumpkin = this.transform.FindChild("bomb/pumpkin");
-			Transform dynamit = this.transform.FindChild("bomb/dynamit");
+			Transform standartBomb = transform.FindChild("bomb/standart");
+			Transform pumpkin = transform.FindChild("bomb/pumpkin");
+			Transform dynamit = transform.FindChild("bomb/dynamit");
 
 			// Matching is by substring in the item id, checked in this order, so an id containing
 			// both "standart" and "pumpkin" takes the standard look.

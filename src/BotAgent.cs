@@ -167,14 +167,14 @@ public class BotAgent : MonoBehaviour, IPauseable
 		if (other.tag == "PowerUp" && health.health > 0 && other.gameObject.activeInHierarchy) 
 		{
 			PowerUp powerUp = other.GetComponent<PowerUp>();
-			CollectItem((int)powerUp.type);
+			CollectItem(powerUp.type);
 			other.SendMessage("SetInaktive");
 		}
 	}
 
-	void CollectItem(int itemType)
+	void CollectItem(PowerUps itemType)
 	{
-		switch ((PowerUps)itemType) 
+		switch (itemType) 
 		{
 		case PowerUps.extra_slot:
 			slots ++;

@@ -92,15 +92,15 @@ public class Dialog2Buttons : MonoBehaviour
         // throw.
         lightrays = transform.FindChild("dialog_2_buttons/lightrays");
         background = transform.FindChild("dialog_2_buttons").gameObject;
-        yes = (transform.FindChild("dialog_2_buttons/body/yes")).GetComponent<Button>();
-        no = (transform.FindChild("dialog_2_buttons/body/no")).GetComponent<Button>();
+        yes = transform.FindChild("dialog_2_buttons/body/yes").GetComponent<Button>();
+        no = transform.FindChild("dialog_2_buttons/body/no").GetComponent<Button>();
         yesButtonText = transform.FindChild("dialog_2_buttons/body/yes/text").GetComponent<Text>();
         noButtonText = transform.FindChild("dialog_2_buttons/body/no/text").GetComponent<Text>();
         titel = transform.FindChild("dialog_2_buttons/body/titel").GetComponent<Text>();
         text = transform.FindChild("dialog_2_buttons/body/text").GetComponent<Text>();
 
-        yes.onClick.AddListener(this.OnYes_Clicked);
-        no.onClick.AddListener(this.OnNo_Clicked);
+        yes.onClick.AddListener(OnYes_Clicked);
+        no.onClick.AddListener(OnNo_Clicked);
 
     }
     private Transform lightrays;
@@ -110,7 +110,7 @@ public class Dialog2Buttons : MonoBehaviour
         if (lightrays.gameObject.activeInHierarchy)
         {
             // The rotation is a fixed step per frame, so its speed depends on the frame rate.
-            lightrays.Rotate(((Vector3.forward)), -0.05f);
+            lightrays.Rotate(Vector3.forward, -0.05f);
             if (pulse)
             {
                 // The scale grows until it passes 1.1 and then shrinks until it drops below 0.9,
@@ -239,9 +239,9 @@ public class Dialog3Buttons : MonoBehaviour
         titel = transform.FindChild("dialog_3_buttons/body/titel").GetComponent<Text>();
         text = transform.FindChild("dialog_3_buttons/body/text").GetComponent<Text>();
 
-        confirm.onClick.AddListener(this.OnConfirm_Clicked);
-        decline.onClick.AddListener(this.OnDecline_Clicked);
-        cancle.onClick.AddListener(this.OnCancle_Clicked);
+        confirm.onClick.AddListener(OnConfirm_Clicked);
+        decline.onClick.AddListener(OnDecline_Clicked);
+        cancle.onClick.AddListener(OnCancle_Clicked);
     }
     private Transform lightrays;
     private bool pulse;
@@ -250,7 +250,7 @@ public class Dialog3Buttons : MonoBehaviour
 
         if (lightrays.gameObject.activeInHierarchy)
         {
-            lightrays.Rotate(((Vector3.forward)), -0.05f);
+            lightrays.Rotate(Vector3.forward, -0.05f);
             if (pulse)
             {
                 lightrays.localScale *= (1f + Time.deltaTime * 0.25f);

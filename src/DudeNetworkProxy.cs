@@ -219,14 +219,13 @@ public class DudeNetworkProxy : MonoBehaviour
                     State lhs = m_BufferedState[i];
 
                     double length = rhs.timestamp - lhs.timestamp;
-                    double t = rhs.timestamp - lhs.timestamp;
                     float lerpValue = 0.0f;
                     if (length > 0.0001)
                     {
                         // Example: rhs at 10.0, lhs at 9.75 and render time 9.95 give 0.2 / 0.25 =
                         // 0.8. Unity's Lerp and Slerp clamp to 0..1, so a render time older than
                         // every pose holds lhs. A single pose (length 0) is also held.
-                        lerpValue = (float)((interpolationTime - lhs.timestamp) / t);
+                        lerpValue = (float)((interpolationTime - lhs.timestamp) / length);
                     }
 
                     rigidbody.position = Vector3.Lerp(lhs.pos, rhs.pos, lerpValue);

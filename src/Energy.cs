@@ -117,7 +117,7 @@ public class Energy : MonoBehaviour {
 		TimeSpan timeDelta = DateTime.UtcNow - lastReload;
 		// Whole intervals only; 1500 s elapsed with a 600 s delay gives 2, and the leftover 300 s
 		// carries over.
-		int delaysPassed = (int) (timeDelta.TotalSeconds / (double) energyDelay);
+		int delaysPassed = (int) (timeDelta.TotalSeconds / energyDelay);
 
 		if (delaysPassed > 0) {
 

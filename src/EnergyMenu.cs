@@ -127,7 +127,7 @@ public class EnergyMenu : MonoBehaviour {
 		DateTime lastReload = DateTime.Parse(PlayerPrefs.GetString(reloadPref, (DateTime.UtcNow - new TimeSpan(0, 0, energyDelay * maxEnergyReload)).ToString()));
 
 		TimeSpan timeDelta = DateTime.UtcNow - lastReload;
-		int delaysPassed = (int) (timeDelta.TotalSeconds / (double) energyDelay);
+		int delaysPassed = (int) (timeDelta.TotalSeconds / energyDelay);
 
 		if (delaysPassed > 0) {
 

@@ -9,7 +9,6 @@ using GooglePlayGames.BasicApi;
 /// </summary>
 public class GPObserver
 {
-    public GPObserver() { }
     public bool isConnected { get; private set; }
 
     public string player { get; private set; }

@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 [System.Serializable]
 public abstract class BaseTransport
 {
-    protected BaseTransport() {}
 }
 
 [System.Serializable]

@@ -95,7 +95,7 @@ public class IngameMenu : MonoBehaviour {
 	public void QuitGame() {
         Dialog2Buttons.ShowDialog(new DialogRequest()
         {
-            OnConfirm = () => { sceneFader.EndScene((int)Scenes.GameResults); },
+            OnConfirm = () => { sceneFader.EndScene(Scenes.GameResults); },
             Titel = "Quit Game",
             Message = () => { return "Do you realy want to quit?"; },
             ConfirmText = "Yes",

@@ -17,7 +17,7 @@ public class Intro : MonoBehaviour {
 		// second EndScene call.
 		if (introTime <= 0) {
 			SceneFadeInOut sceneFader = GameObject.FindGameObjectWithTag("Fader").GetComponent<SceneFadeInOut>();
-			sceneFader.EndScene((int)Scenes.MainMenu);
+			sceneFader.EndScene(Scenes.MainMenu);
 			enabled = false;
 		}
 	}

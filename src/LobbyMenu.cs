@@ -298,7 +298,7 @@ public class LobbyMenu : Menu {
 		// game as aborted.
 		if (startPanel.activeInHierarchy) {
             GameResults.AboardGame = true;
-			fader.EndScene((int)Scenes.MainMenu);
+			fader.EndScene(Scenes.MainMenu);
         } else {
 			stateText.text = string.Empty;
             startPanel.SetActive(true);

@@ -84,7 +84,7 @@ public class PlayGameManager : MonoBehaviour, GooglePlayGames.BasicApi.OnStateLo
 	{
 		if (success)
 		{
-			CloudData = Deserialize(data) as CloudData;
+			CloudData = Deserialize(data);
 		}
 		else
 		{

@@ -32,10 +32,8 @@ public class PlayerAction : MonoBehaviour, IPauseable
             return;
         }
 
-        bool b = false;
         // Fires on button release, so once per press.
-        b = CustomInput.GetButtonUp("PlaceBomb");
-        if (b && CanPlaceBomb())
+        if (CustomInput.GetButtonUp("PlaceBomb") && CanPlaceBomb())
         {
             Vector3 pos = transform.position;
             // Snaps to the floor tile: (3.6, 0.8, -2.4) becomes (4, 0, -2). An active bomb already

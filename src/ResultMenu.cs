@@ -53,7 +53,7 @@ public class ResultMenu : MonoBehaviour
         // Three full score periods: with countTime 2, that is 6 seconds before fading out.
         if (scoreTimer >= 3f)
         {
-            fader.EndScene((int)Scenes.MainMenu);
+            fader.EndScene(Scenes.MainMenu);
             enabled = false;
         }
 

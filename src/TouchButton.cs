@@ -17,7 +17,7 @@ public class TouchButton : MonoBehaviour, IPauseable {
         startScale = buttonGUI.localScale;
 
         if (CustomInput.JoystickConnected()) {
-            this.gameObject.SetActive(false);
+            gameObject.SetActive(false);
         }
     }
 
