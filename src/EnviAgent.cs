@@ -84,12 +84,12 @@ public class EnviAgent : MonoBehaviour {
 					position.x += i;
 					int index = GridList<EnviNode>.Vector3ToIndex (position);
 					// The bounds check keeps lookups inside the 187-cell grid.
-					if(index >= 0 && index < 187 && nodes[index] != null)
+					if(index >= 0 && index < GridList<EnviNode>.Cap && nodes[index] != null)
 						nodes[index].dangerous = true;
 					position = gameSetup.AbsToRelativ(bomb.transform.position);
 					position.z += i;
 					index = GridList<EnviNode>.Vector3ToIndex (position);
-					if(index >= 0 && index < 187 && nodes[index] != null)
+					if(index >= 0 && index < GridList<EnviNode>.Cap && nodes[index] != null)
 						nodes[index].dangerous = true;
 				}
 			}

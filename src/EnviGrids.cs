@@ -10,7 +10,7 @@ using System.Collections.Generic;
 public class GridList<T> : IEnumerable<T> where T : class, IGridNode
 {
 	public const int Cap = 187;
-	private T[] list = new T[187];
+	private T[] list = new T[Cap];
 
 	#region IEnumerable
 

@@ -55,7 +55,7 @@ public class LobbyMenu : Menu {
 		GPMultiplayerListener_InstanceChanged();
 		
 		// Slot 0 is always the local player; other participants fill slots from 1 upward.
-		playerItems[0].GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
+		playerItems[0].GetComponent<Image>().color = Color.white;
 		if (PlayGamesPlatform.Instance.localUser.userName != string.Empty) {
 			string storedName = PlayerPrefs.GetString("Name", string.Empty);
 			// A name saved under "Name" in PlayerPrefs wins over the Play Games user name.
@@ -224,7 +224,7 @@ public class LobbyMenu : Menu {
 			if (playerItem.ParticipantId == participantId)
 				continue;
 			
-			playerItems[index].GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f); 
+			playerItems[index].GetComponent<Image>().color = Color.white; 
 			string playerName = "Player " + index;
 			// Names collected by the game manager replace the "Player n" placeholder when known.
 			if (gameManager.names.ContainsKey(playerItem.ParticipantId)) {
