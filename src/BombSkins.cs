@@ -31,11 +31,11 @@ public class BombSkins : MonoBehaviour
 		StoreEvents.OnGoodEquipped -= OnGoodEquipped;
 	}
 	
-	void OnGoodEquipped(EquippableVG obj)
+	void OnGoodEquipped(EquippableVG good)
 	{
-		if(StoreInfo.GetCategoryForVirtualGood(obj.ItemId).Name == "bomb_skins")
+		if(StoreInfo.GetCategoryForVirtualGood(good.ItemId).Name == "bomb_skins")
 		{
-			SetSkin(obj.ItemId);
+			SetSkin(good.ItemId);
 		}
 	}
 	

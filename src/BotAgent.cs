@@ -149,14 +149,14 @@ public class BotAgent : MonoBehaviour, IPauseable
 		bombPosition.x = Mathf.Round (bombPosition.x);
 		bombPosition.z = Mathf.Round (bombPosition.z);
 		bombPosition.y = 0;
-		bool on = false;
+		bool bombOnCell = false;
 		foreach (var obj in bombpooler.pooledObjects) {
 			if(obj.activeInHierarchy && obj.transform.position == bombPosition)
-				on = true;
+				bombOnCell = true;
 		}
 
 
-		return (slots > count) && !on;
+		return (slots > count) && !bombOnCell;
 	}
 
 	// collect powerups

@@ -39,15 +39,15 @@ public class DudeSkins : MonoBehaviour
         StoreEvents.OnGoodEquipped -= OnGoodEquipped;
     }
 
-    void OnGoodEquipped(EquippableVG obj)
+    void OnGoodEquipped(EquippableVG good)
     {
-        if (StoreInfo.GetCategoryForVirtualGood(obj.ItemId).Name == "head_skins")
+        if (StoreInfo.GetCategoryForVirtualGood(good.ItemId).Name == "head_skins")
         {
-            SetHeadSkin(obj.ItemId);
+            SetHeadSkin(good.ItemId);
         }
-        else if (StoreInfo.GetCategoryForVirtualGood(obj.ItemId).Name == "body_skins")
+        else if (StoreInfo.GetCategoryForVirtualGood(good.ItemId).Name == "body_skins")
         {
-            SetBodySkin(obj.ItemId);
+            SetBodySkin(good.ItemId);
         }
     }
 

@@ -23,13 +23,13 @@ public class Fade : MonoBehaviour
         StartCoroutine(FadeCoroutin(1));
     }
 
-    IEnumerator FadeCoroutin(int p)
+    IEnumerator FadeCoroutin(int targetAlpha)
     {
         isFading = true;
 
         // Any value other than 0 or 1 is forced into that range, so this coroutine fades only
         // fully in or fully out.
-        p = (int)Mathf.Clamp01(p);
+        targetAlpha = (int)Mathf.Clamp01(targetAlpha);
         float time = fadeTime;
         while (time >= 0)
         {
@@ -39,9 +39,9 @@ public class Fade : MonoBehaviour
             foreach (Renderer item in GetComponentsInChildren<Renderer>())
             {
                 Color c = item.material.color;
-                // The time runs from fadeTime down to 0, so the alpha moves from 1-p to p. With p
-                // = 0 it goes from 1 to 0.
-                c.a = Mathf.Lerp(p, 1 - p, time / fadeTime);
+                // The time runs from fadeTime down to 0, so the alpha moves from 1 - targetAlpha to
+                // targetAlpha. With targetAlpha = 0 it goes from 1 to 0.
+                c.a = Mathf.Lerp(targetAlpha, 1 - targetAlpha, time / fadeTime);
                 item.material.color = c;
             }
             yield return 0;

@@ -318,9 +318,9 @@ public class GameSetupMultiplayer : GameSetup
 					// Yellow cells always hold a value from the host, so the cast to PowerUps is
 					// expected to succeed.
 					PowerUps? type = gameSetup.spawnedPowerUp[x + (y * 17)];
-					GameObject powerUpPrefab = SpawnPowerUp((PowerUps)type);
-					powerUpPrefab.transform.position = new Vector3(x + offsetX, 0, y + offsetY);
-					powerUpPrefab.SetActive(true);
+					GameObject powerUp = SpawnPowerUp((PowerUps)type);
+					powerUp.transform.position = new Vector3(x + offsetX, 0, y + offsetY);
+					powerUp.SetActive(true);
 				}
 				else if (gameSetup.spawnedBoxes[x + (y* 17)])
 				{
@@ -337,9 +337,9 @@ public class GameSetupMultiplayer : GameSetup
 					PowerUps? type = gameSetup.spawnedPowerUp[x + (y * 17)];
 					if (type.HasValue && gameSetup.spawnedPowerUp[x + (y * 17)] != PowerUps.none) 
 					{
-						GameObject powerUpPrefab = SpawnPowerUp((PowerUps)type);
-						powerUpPrefab.transform.position = new Vector3(x + offsetX, 0, y + offsetY);
-						powerUpPrefab.SetActive(true);
+						GameObject powerUp = SpawnPowerUp((PowerUps)type);
+						powerUp.transform.position = new Vector3(x + offsetX, 0, y + offsetY);
+						powerUp.SetActive(true);
 					}
 				}
 			}

@@ -22,7 +22,7 @@ public class IngameMenu : MonoBehaviour {
 	public Sprite vibOff;
 	private Image soundButton;
 	private Image musicButton;
-	private Image audioButton;
+	private Image vibrationButton;
 
 	List<IPauseable> pausedObjects = new List<IPauseable>(20);
 
@@ -36,11 +36,11 @@ public class IngameMenu : MonoBehaviour {
 	
 		soundButton = transform.FindChild("menu/buttons/sub_0/button").GetComponent<Image>();
 		musicButton = transform.FindChild("menu/buttons/sub_1/button").GetComponent<Image>();
-		audioButton = transform.FindChild("menu/buttons/sub_2/button").GetComponent<Image>();
+		vibrationButton = transform.FindChild("menu/buttons/sub_2/button").GetComponent<Image>();
 		
 		soundButton.sprite = Options.sound ? audioOn : audioOff;
 		musicButton.sprite = Options.music ? musicOn : musicOff;
-		audioButton.sprite = Options.vibration ? vibOn : vibOff;
+		vibrationButton.sprite = Options.vibration ? vibOn : vibOff;
 	}
 
 	void Update () {
@@ -115,7 +115,7 @@ public class IngameMenu : MonoBehaviour {
 	
 	public void TriggerVibration() {
 		Options.vibration = !Options.vibration;
-		audioButton.sprite = Options.vibration ? vibOn : vibOff;
+		vibrationButton.sprite = Options.vibration ? vibOn : vibOff;
 	}
 
 	public void ClickSound() {

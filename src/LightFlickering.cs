@@ -10,7 +10,7 @@ public class LightFlickering : MonoBehaviour
 
 	private GameObject lightCone;
 
-	private bool lightOn;
+	private bool nextLightState;
 	#endregion Fields
 
 
@@ -55,9 +55,9 @@ public class LightFlickering : MonoBehaviour
 	private void TriggerLight()
 	{
 		// Applies the stored state and then flips it, so the first call turns both children off.
-		lightSpot.SetActive(lightOn);
-		lightCone.SetActive(lightOn);
-		lightOn = !lightOn;
+		lightSpot.SetActive(nextLightState);
+		lightCone.SetActive(nextLightState);
+		nextLightState = !nextLightState;
 	}
 
 	#endregion Private Methods

@@ -101,7 +101,7 @@ public class LobbyMenu : Menu {
 		}
 	}
 	
-	void OnApplicationPause(bool focus) {
+	void OnApplicationPause(bool pauseStatus) {
 		
 	}
 
@@ -220,15 +220,15 @@ public class LobbyMenu : Menu {
 		}
 		
 		int index = 1;
-		foreach (Participant playerItem in PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants()) {
-			if (playerItem.ParticipantId == participantId)
+		foreach (Participant participant in PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants()) {
+			if (participant.ParticipantId == participantId)
 				continue;
 			
 			playerItems[index].GetComponent<Image>().color = Color.white; 
 			string playerName = "Player " + index;
 			// Names collected by the game manager replace the "Player n" placeholder when known.
-			if (gameManager.names.ContainsKey(playerItem.ParticipantId)) {
-				playerName = gameManager.names[playerItem.ParticipantId];
+			if (gameManager.names.ContainsKey(participant.ParticipantId)) {
+				playerName = gameManager.names[participant.ParticipantId];
 			}
 			
 			playerItems[index].FindChild("description").GetComponent<Text>().text = playerName;

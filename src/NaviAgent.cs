@@ -177,14 +177,14 @@ public class NaviAgent : MonoBehaviour, IPauseable {
         
         // Edge cost is 1 plus the environment penalty; a danger tile adds 1000, so paths avoid
         // bombed tiles unless there is no other way.
-        // dirCount drops the straight-line distance term to compare only path cost against
+        // pathCost drops the straight-line distance term to compare only path cost against
         // maxCosts, e.g. cost 5.0 with distance 2.0 gives 3 + 1 + penalty.
-        float dirCount = node.costs - (transform.position - node.navNode.transform.position).magnitude + 1f + CalcNodeAditionalCost(neighborNode);
+        float pathCost = node.costs - (transform.position - node.navNode.transform.position).magnitude + 1f + CalcNodeAditionalCost(neighborNode);
         // Adds the neighbor's straight-line distance to the agent as a heuristic, so nodes
         // nearer the agent sort first; the cost the neighbor would get is compared with the one it has.
-        float costs = dirCount + (transform.position - neighbor.transform.position).magnitude;
+        float costs = pathCost + (transform.position - neighbor.transform.position).magnitude;
         if (costs < neighborNode.costs) {
-          if (maxCosts > -1 && dirCount > maxCosts) continue;
+          if (maxCosts > -1 && pathCost > maxCosts) continue;
           
           neighborNode.costs = costs;
           predecessorList[neighbor] = node.navNode;

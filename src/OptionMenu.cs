@@ -15,7 +15,7 @@ public class OptionMenu : Menu {
 	public Sprite vibOff;
 	Image soundButton;
 	Image musicButton;
-	Image audioButton;
+	Image vibrationButton;
 
 	Button subButton0;
 	Button subButton1;
@@ -28,13 +28,13 @@ public class OptionMenu : Menu {
 		// The same button objects carry both the Image swapped here and the Button wired below.
 		soundButton = transform.FindChild("mask/buttons/sub_0/button").GetComponent<Image>();
 		musicButton = transform.FindChild("mask/buttons/sub_1/button").GetComponent<Image>();
-		audioButton = transform.FindChild("mask/buttons/sub_2/button").GetComponent<Image>();
+		vibrationButton = transform.FindChild("mask/buttons/sub_2/button").GetComponent<Image>();
 
 		// Sprites are synced on start because the flags may have been changed elsewhere, such as
 		// from the in-game menu.
 		soundButton.sprite = Options.sound ? audioOn : audioOff;
 		musicButton.sprite = Options.music ? musicOn : musicOff;
-		audioButton.sprite = Options.vibration ? vibOn : vibOff;
+		vibrationButton.sprite = Options.vibration ? vibOn : vibOff;
 
 		subButton0 = transform.FindChild("mask/buttons/sub_0/button").GetComponent<Button>();
 		subButton1 = transform.FindChild("mask/buttons/sub_1/button").GetComponent<Button>();
@@ -57,7 +57,7 @@ public class OptionMenu : Menu {
 	}
 	void SubButton2_OnClick() {
 		Options.vibration = !Options.vibration;
-		audioButton.sprite = Options.vibration ? vibOn : vibOff;
+		vibrationButton.sprite = Options.vibration ? vibOn : vibOff;
 	}
 	/// <summary>
 	/// The fourth button returns to the main menu.

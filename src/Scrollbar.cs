@@ -64,22 +64,22 @@ public class Scrollbar : MonoBehaviour {
 
 	private bool TouchControl()
 	{
-		RaycastHit2D[] hit = new RaycastHit2D[1];
+		RaycastHit2D[] hitResult = new RaycastHit2D[1];
 		for(int i = 0; i < Input.touchCount; i++)
 		{			
 			Touch touch = Input.GetTouch(i);
-			Ray t = camera.ScreenPointToRay(touch.position);
-			int z = Physics2D.GetRayIntersectionNonAlloc(t, hit, 10f);
-			RaycastHit2D h =  hit[0];
+			Ray ray = camera.ScreenPointToRay(touch.position);
+			int hitCount = Physics2D.GetRayIntersectionNonAlloc(ray, hitResult, 10f);
+			RaycastHit2D hit =  hitResult[0];
 			
 			// Only the nearest hit is kept, so a touch counts only when this bar's own collider is
 			// hit first.
-			if(z > 0 && h.collider == collider2D)
+			if(hitCount > 0 && hit.collider == collider2D)
 			{
 				switch(touch.phase)
 				{
 				case TouchPhase.Began:	
-					startPoint = h.point;
+					startPoint = hit.point;
 					reachedDeadzone = false;
 					// All children are placed relative to child 0, so its position at touch start
 					// is the drag origin.
@@ -93,7 +93,7 @@ public class Scrollbar : MonoBehaviour {
 				case TouchPhase.Moved:	
 					// Children stay put until the finger has moved more than deadzone from the
 					// start point; after that every move drags.
-					if(reachedDeadzone || (h.point - startPoint).sqrMagnitude > deadzone * deadzone)
+					if(reachedDeadzone || (hit.point - startPoint).sqrMagnitude > deadzone * deadzone)
 					{
 						reachedDeadzone = true;
 						for(int j = 0; j < transform.childCount; j++)
@@ -102,7 +102,7 @@ public class Scrollbar : MonoBehaviour {
 							EnableChildCollider(false);
 							// Child j sits childOffset to the right of child 0, shifted by the
 							// horizontal drag distance.
-							c.position = startPosition + Vector3.left * (startPoint.x - h.point.x) - Vector3.left * childOffset * j;
+							c.position = startPosition + Vector3.left * (startPoint.x - hit.point.x) - Vector3.left * childOffset * j;
 						}
 					}
 					break;

@@ -57,7 +57,7 @@ public class Shop : MonoBehaviour {
 	 * StoreEvents event handling
 	 */
 	
-	void OnUnexpectedErrorInStore (string obj)
+	void OnUnexpectedErrorInStore (string message)
 	{
 		Message.ShowMessage(new MessageRequest() { Titel="Shop", Message = () => "An unexpected error has occurred in the Store", ConfirmText = "Ok" } );
 	}

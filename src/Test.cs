@@ -7,18 +7,18 @@ using System.Runtime.Serialization.Formatters.Binary;
         // Use this for initialization
         void Start()
         {
-            ATransport o = new ATransport();
+            ATransport transport = new ATransport();
             BinaryFormatter binaryFormatter = new BinaryFormatter();
             //存储
             MemoryStream memoryStream = new MemoryStream();
-            binaryFormatter.Serialize(memoryStream, o);
+            binaryFormatter.Serialize(memoryStream, transport);
 
             byte[] bytes = memoryStream.GetBuffer();
             memoryStream.Close();
 
             //读取
             memoryStream = new MemoryStream(bytes);
-            BaseTransport o2 = binaryFormatter.Deserialize(memoryStream) as BaseTransport;
+            BaseTransport copy = binaryFormatter.Deserialize(memoryStream) as BaseTransport;
 
         }
 

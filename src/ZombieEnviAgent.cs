@@ -68,12 +68,12 @@ public class ZombieEnviAgent : MonoBehaviour {
       
     Vector3 ownNodePos = naviAgent.currentNode.transform.position;
       
-    EnviNode self = new EnviNode(){position = node.transform.position};
-    self.index = node.index;
+    EnviNode enviNode = new EnviNode(){position = node.transform.position};
+    enviNode.index = node.index;
     // Squared distance is enough for comparing which tile is nearer.
-    self.sqrDistance = (self.position - ownNodePos).sqrMagnitude;
+    enviNode.sqrDistance = (enviNode.position - ownNodePos).sqrMagnitude;
     
-    nodes.Add(self);
+    nodes.Add(enviNode);
     nodeCheck.Add(node);
     
     
