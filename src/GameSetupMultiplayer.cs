@@ -105,11 +105,11 @@ public class GameSetupMultiplayer : GameSetup
 			})
 		};
 		Texture2D map  = Resources.Load("maps/map" + gameSetup.mapId) as Texture2D;
-		for (int y = 0; y < map.width; y ++)
+		for (int x = 0; x < map.width; x ++)
 		{
-			for (int x = 0; x < map.height; x++)
+			for (int y = 0; y < map.height; y++)
 			{
-				Color color = map.GetPixel(y,x);
+				Color color = map.GetPixel(x,y);
 				if (color.Equals(new Color(0.0f, 0.5019608f, 0.0f, 1)))
 				{
 					continue;
@@ -126,15 +126,15 @@ public class GameSetupMultiplayer : GameSetup
 				{
 					fillFreeFields = false;
 					GameObject newDynamicBox = boxPooler.GetPooledObject();
-					newDynamicBox.transform.position = new Vector3(y + offsetX, 0, x + offsetY);
+					newDynamicBox.transform.position = new Vector3(x + offsetX, 0, y + offsetY);
 					newDynamicBox.GetComponent<BoxScript>().powerUpType = PowerUps.none;
-					gameSetup.spawnedPowerUp[y + (x * 17)] = PowerUps.none;
+					gameSetup.spawnedPowerUp[x + (y * 17)] = PowerUps.none;
 					continue;
 				}
 				else if (color.Equals(new Color(1.0f, 1.0f, 0.0f, 1f)))
 				{
 					GameObject powerUp = PowerUpPoolerScript.current.GetRandomPowerUp();
-					gameSetup.spawnedPowerUp[y + (x * 17)] = powerUp.GetComponent<PowerUp>().type;
+					gameSetup.spawnedPowerUp[x + (y * 17)] = powerUp.GetComponent<PowerUp>().type;
 					
 					continue;
 				}
